@@ -1,0 +1,6 @@
+namespace SANAMSClient.Reports
+{
+    class clsResource
+    {
+    }
+}
