@@ -9,7 +9,6 @@ using Pop3;
 using System.Configuration;
 using System.IO;
 using System.Data.SqlClient;
-using FENROVEXServer.Class;
 using Internet;
 using System.Threading;
 using System.Net.Mime;
@@ -232,7 +231,7 @@ public class ReceiveEmail : Form
                                 else
                                 {
                                     // generate new Ticket Id
-                                    sTicketId = generateNewTicketId(sQueue_Id, email.From.ToString(), email.To.ToString(), email.Subject, getEmailBody(email, string.Empty).Replace("'","''"), email.From.ToString(), sInitialStatus);
+                                    sTicketId = generateNewTicketId(sQueue_Id, email.From.ToString(), email.To.ToString(), email.Subject, getEmailBody(email, string.Empty), email.From.ToString(), sInitialStatus);
 
                                     // update email size
                                     updateEmailSize(iSrNo, sTicketId, emailBox[x], iNoOfEmails - iNoOfEmailsLeft + 1);
@@ -393,7 +392,7 @@ public class ReceiveEmail : Form
         try
         {
             traceWithTime(paraMailBox.ClientName + " : Getting Email Unique Id for email no. :" + paraEmailNo);
-            paraMailBox.GetEmailUniqueId(1, out sEmailUniqueId);
+            paraMailBox.GetEmailUniqueId(paraEmailNo, out sEmailUniqueId);
             
             if (string.IsNullOrEmpty(sEmailUniqueId))
                 sEmailUniqueId = "";
@@ -621,7 +620,7 @@ public class ReceiveEmail : Form
         {
             traceWithTime(paraMailBox.ClientName + " : deleteing Email No. " + paraEmailNo);
 
-            paraMailBox.DeleteEmail(1);
+            paraMailBox.DeleteEmail(paraEmailNo);
 
             traceWithTime(paraMailBox.ClientName + " : Email No. " + paraEmailNo + " deleted from Mail Box");
         }

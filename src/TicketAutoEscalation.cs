@@ -806,7 +806,7 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
 	private void InitializeComponent()
 	{
 		this.components = new System.ComponentModel.Container();
-		System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(EmailClient2));
+		System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(JalvoVia.EmailClient2));
 		this.textBox1 = new System.Windows.Forms.TextBox();
 		this.timerIncomingEmailServer = new System.Windows.Forms.Timer(this.components);
 		this.SuspendLayout();

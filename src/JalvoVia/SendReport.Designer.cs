@@ -40,6 +40,7 @@ namespace JalvoVia
             this.btnCancel.TabIndex = 2;
             this.btnCancel.Text = "&Cancel";
             this.btnCancel.UseVisualStyleBackColor = true;
+            this.btnCancel.Click += new System.EventHandler(this.btnCancel_Click);
             // 
             // lblStatus
             // 
@@ -67,6 +68,7 @@ namespace JalvoVia
             this.Name = "SendReport";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = " Sending Repor Email";
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.ReceiveEmail_FormClosing);
             this.Load += new System.EventHandler(this.EmailClient_Load);
             this.ResumeLayout(false);
             this.PerformLayout();

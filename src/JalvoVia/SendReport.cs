@@ -822,7 +822,7 @@ namespace JalvoVia
                             JalvoVia.Reports.LoginLogout rpt = new JalvoVia.Reports.LoginLogout();
                             dsDateWise.AMS_Log.Merge(FunctionClassObj.GetData(mailToSend["Report_SQL_Query"].ToString() + Report_SQL_Condition), true,
                                                                 MissingSchemaAction.Ignore);
-                            rpt.SetDataSource(dsAgentSummary);
+                            rpt.SetDataSource(dsDateWise);
                             CrystalReportViewer.ReportSource = rpt;
                             rpt.SetParameterValue("StartTime", "StartTime");
                             rpt.SetParameterValue("EndTime", "StartTime");

@@ -1,0 +1,27 @@
+#!/usr/bin/env bash
+# Starts the hosts the program and its tests need, all on 127.0.0.1: PostgreSQL (data of the SQL
+# Server stand-in), the SQL Server stand-in on 1433. Their data and logs are kept in run/.
+set -e
+top=$(cd "$(dirname "$0")/.." && pwd)
+run="$top/run"
+mkdir -p "$run"
+pgbin=/usr/lib/postgresql/15/bin
+
+port_open() { (exec 3<>"/dev/tcp/127.0.0.1/$1") 2>/dev/null; }
+wait_port() { for _ in $(seq 1 120); do port_open "$1" && return 0; sleep 0.5; done; echo "port $1 did not open"; return 1; }
+
+if ! port_open 5433; then
+  if [ ! -d "$run/pgdata" ]; then
+    install -d -o postgres "$run/pgdata"
+    su postgres -c "$pgbin/initdb -D '$run/pgdata' -U postgres --auth=trust" > "$run/initdb.log"
+  fi
+  su postgres -c "$pgbin/pg_ctl -D '$run/pgdata' -o '-p 5433 -k /tmp -c listen_addresses=127.0.0.1' -l '$run/pgdata/postgres.log' start" > /dev/null
+  wait_port 5433
+fi
+
+if ! port_open 1433; then
+  dotnet build -c Release -v q -nologo "$top/stubs/SqlServer" > "$run/sqlserver-build.log"
+  nohup dotnet "$top/stubs/SqlServer/bin/Release/net10.0/SqlServer.dll" 1433 "$top/db/schema.sql" \
+    "Host=127.0.0.1;Port=5433;Username=postgres;Database=crm" > "$run/sqlserver.log" 2>&1 &
+  wait_port 1433
+fi

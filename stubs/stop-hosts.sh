@@ -1,0 +1,5 @@
+#!/usr/bin/env bash
+# Stops the hosts that start-hosts.sh started.
+top=$(cd "$(dirname "$0")/.." && pwd)
+pkill -f "SqlServer.dll 1433" || true
+[ -d "$top/run/pgdata" ] && su postgres -c "/usr/lib/postgresql/15/bin/pg_ctl -D '$top/run/pgdata' -m fast stop" > /dev/null 2>&1 || true
