@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
 # Starts the hosts the program and its tests need, all on 127.0.0.1: PostgreSQL (data of the SQL
-# Server stand-in), the SQL Server stand-in on 1433. Their data and logs are kept in run/.
+# Server stand-in) on 5433, the SQL Server stand-in on 1433, the SMS gateway stand-in on 8025.
+# Their data and logs are kept in run/: sms.txt holds the messages the gateway got.
 set -e
 top=$(cd "$(dirname "$0")/.." && pwd)
 run="$top/run"
@@ -24,4 +25,10 @@ if ! port_open 1433; then
   nohup dotnet "$top/stubs/SqlServer/bin/Release/net10.0/SqlServer.dll" 1433 "$top/db/schema.sql" \
     "Host=127.0.0.1;Port=5433;Username=postgres;Database=crm" > "$run/sqlserver.log" 2>&1 &
   wait_port 1433
+fi
+
+if ! port_open 8025; then
+  dotnet build -c Release -v q -nologo "$top/stubs/SmsGateway" > "$run/smsgateway-build.log"
+  nohup dotnet "$top/stubs/SmsGateway/bin/Release/net10.0/SmsGateway.dll" 8025 "$run/sms.txt" > "$run/smsgateway.log" 2>&1 &
+  wait_port 8025
 fi

@@ -2,4 +2,5 @@
 # Stops the hosts that start-hosts.sh started.
 top=$(cd "$(dirname "$0")/.." && pwd)
 pkill -f "SqlServer.dll 1433" || true
+pkill -f "SmsGateway.dll 8025" || true
 [ -d "$top/run/pgdata" ] && su postgres -c "/usr/lib/postgresql/15/bin/pg_ctl -D '$top/run/pgdata' -m fast stop" > /dev/null 2>&1 || true

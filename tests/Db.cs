@@ -2,6 +2,7 @@ using System;
 using System.Configuration;
 using System.Data;
 using System.Data.SqlClient;
+using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -31,6 +32,27 @@ namespace JalvoVia.Tests
         {
             DataTable table = Query(sql, values);
             return table.Rows.Count == 0 ? null : table.Rows[0][0];
+        }
+
+        // run/ of the checkout, where the hosts keep their data and what they got.
+        public static string RunFolder
+        {
+            get
+            {
+                DirectoryInfo dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+                while (!Directory.Exists(Path.Combine(dir.FullName, "run")))
+                    dir = dir.Parent;
+                return Path.Combine(dir.FullName, "run");
+            }
+        }
+
+        // The lines added to a host's file while action ran.
+        public static string[] LinesAddedTo(string file, Action action)
+        {
+            string path = Path.Combine(RunFolder, file);
+            string before = File.Exists(path) ? File.ReadAllText(path) : "";
+            action();
+            return File.ReadAllText(path).Substring(before.Length).Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
         }
 
         public static void Clear(params string[] tables)
