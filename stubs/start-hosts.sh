@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
 # Starts the hosts the program and its tests need, all on 127.0.0.1: PostgreSQL (data of the SQL
-# Server stand-in) on 5433, the SQL Server stand-in on 1433, the SMS gateway stand-in on 8025.
+# Server stand-in) on 5433, the SQL Server stand-in on 1433, the SMS gateway stand-in on 8025,
+# dovecot's POP3 server on 1110 (user support, password support).
 # Their data and logs are kept in run/: sms.txt holds the messages the gateway got.
 set -e
 top=$(cd "$(dirname "$0")/.." && pwd)
@@ -31,4 +32,13 @@ if ! port_open 8025; then
   dotnet build -c Release -v q -nologo "$top/stubs/SmsGateway" > "$run/smsgateway-build.log"
   nohup dotnet "$top/stubs/SmsGateway/bin/Release/net10.0/SmsGateway.dll" 8025 "$run/sms.txt" > "$run/smsgateway.log" 2>&1 &
   wait_port 8025
+fi
+
+if ! port_open 1110; then
+  mkdir -p "$run/dovecot" "$run/mail/support/Maildir/new" "$run/mail/support/Maildir/cur" "$run/mail/support/Maildir/tmp"
+  [ -f "$run/dovecot/users" ] || echo "support:{PLAIN}support" > "$run/dovecot/users"
+  chown -R mail:mail "$run/mail"
+  sed "s#RUN#$run#g" "$top/stubs/dovecot/dovecot.conf" > "$run/dovecot/dovecot.conf"
+  dovecot -c "$run/dovecot/dovecot.conf"
+  wait_port 1110
 fi
