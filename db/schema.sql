@@ -278,3 +278,11 @@ CREATE TABLE Message_Master (
     No_Of_Try INT DEFAULT 0
 )
 GO
+
+-- Records the agent's new CRM state for the extension, so that the agent is no longer idle (EmailClient2).
+CREATE PROCEDURE UpdateCRMState @CRM_State NVARCHAR(50), @Extention_No NVARCHAR(20), @Phone_No NVARCHAR(50), @Call_Id NVARCHAR(50), @Agent_Name NVARCHAR(100), @Process_Id NVARCHAR(20), @Campaign_Name NVARCHAR(100), @Remarks NVARCHAR(500), @Call_Type INT
+AS
+BEGIN
+    UPDATE Admin_Extention_Master SET CRM_State = @CRM_State, State_Time = GETDATE() WHERE Extention_No = @Extention_No
+END
+GO

@@ -1,7 +1,8 @@
 #!/usr/bin/env bash
 # Starts the hosts the program and its tests need, all on 127.0.0.1: PostgreSQL (data of the SQL
 # Server stand-in) on 5433, the SQL Server stand-in on 1433, the SMS gateway stand-in on 8025,
-# dovecot's POP3 server on 1110 (user support, password support).
+# dovecot's POP3 server on 1110 (user support, password support), Debian's aiosmtpd as the SMTP
+# server on 25, keeping each mail it gets in the maildir run/smtp.
 # Their data and logs are kept in run/: sms.txt holds the messages the gateway got.
 set -e
 top=$(cd "$(dirname "$0")/.." && pwd)
@@ -41,4 +42,10 @@ if ! port_open 1110; then
   sed "s#RUN#$run#g" "$top/stubs/dovecot/dovecot.conf" > "$run/dovecot/dovecot.conf"
   dovecot -c "$run/dovecot/dovecot.conf"
   wait_port 1110
+fi
+
+if ! port_open 25; then
+  mkdir -p "$run/smtp/new" "$run/smtp/cur" "$run/smtp/tmp"
+  nohup /usr/bin/python3 -m aiosmtpd -n -l 127.0.0.1:25 -c aiosmtpd.handlers.Mailbox "$run/smtp" > "$run/smtp.log" 2>&1 &
+  wait_port 25
 fi

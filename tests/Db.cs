@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using MimeKit;
 using System.Configuration;
 using System.Data;
 using System.Data.SqlClient;
@@ -53,6 +56,15 @@ namespace JalvoVia.Tests
             string before = File.Exists(path) ? File.ReadAllText(path) : "";
             action();
             return File.ReadAllText(path).Substring(before.Length).Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+        }
+
+        // The mails the SMTP server got while action ran.
+        public static List<MimeMessage> MailsSentWhile(Action action)
+        {
+            string folder = Path.Combine(RunFolder, "smtp", "new");
+            HashSet<string> before = new HashSet<string>(Directory.GetFiles(folder));
+            action();
+            return Directory.GetFiles(folder).Where(f => !before.Contains(f)).Select(f => MimeMessage.Load(f)).ToList();
         }
 
         public static void Clear(params string[] tables)

@@ -375,7 +375,7 @@ class Session
                 string name = reader.GetName(c);
                 name = name == "?column?" ? "" : spelled.GetValueOrDefault(name) ?? TSql.Spellings.GetValueOrDefault(name) ?? name;
                 result.Names.Add(name);
-                result.Types.Add(reader.GetDataTypeName(c));
+                result.Types.Add(System.Text.RegularExpressions.Regex.Replace(reader.GetDataTypeName(c), @"\(.*?\)", ""));
             }
             while (reader.Read())
             {
