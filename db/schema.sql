@@ -286,3 +286,156 @@ BEGIN
     UPDATE Admin_Extention_Master SET CRM_State = @CRM_State, State_Time = GETDATE() WHERE Extention_No = @Extention_No
 END
 GO
+
+-- Call records and the agents' state log the scheduled reports are computed from (SendReport).
+-- CDR: out_in is 'ACD' for a queue call, 'IN' or 'OUT' for a direct one; Phone_no is the agent's
+-- extension, Called_No the other party; Call_Status 'ANSWERED' or 'ABANDONED'; times in seconds.
+CREATE TABLE CDR (
+    CDR_Id INT IDENTITY(1,1) PRIMARY KEY,
+    Call_Date DATETIME,
+    Phone_no NVARCHAR(20),
+    Called_No NVARCHAR(50),
+    did_no NVARCHAR(20),
+    out_in NVARCHAR(10),
+    Queue_Name NVARCHAR(100),
+    Agent_Name NVARCHAR(100),
+    Call_Status NVARCHAR(20),
+    Wait_Time INT DEFAULT 0,
+    Duration INT DEFAULT 0,
+    Call_End_By NVARCHAR(20)
+)
+GO
+CREATE TABLE DID_Master (
+    DID_No NVARCHAR(20) PRIMARY KEY,
+    DID_Name NVARCHAR(100)
+)
+GO
+-- AMS_Log: one row a state an agent was in, for Duration seconds. States: LOGIN, LOGOUT, IDLE,
+-- RING, TALK, ABANDON, OUTGOING, OUTTALK (a connected outgoing call), HOLD, BREAK (with
+-- BREAK_NAME, Tea or Lunch), EMAIL, BUSY.
+CREATE TABLE AMS_Log (
+    Log_Id INT IDENTITY(1,1) PRIMARY KEY,
+    Log_Date DATETIME,
+    Extention_No NVARCHAR(20),
+    Agent_Name NVARCHAR(100),
+    Campaign_Name NVARCHAR(100),
+    State NVARCHAR(20),
+    BREAK_NAME NVARCHAR(50),
+    Duration INT DEFAULT 0
+)
+GO
+
+-- Queue calls by queue and date (CDR_Performance).
+CREATE PROCEDURE getACDReport @SqlCondition NVARCHAR(MAX)
+AS
+BEGIN
+    EXEC('SELECT Queue_Name, CONVERT(VARCHAR, Call_Date, 103) Call_Period, COUNT(*) Call_Offered, SUM(CASE WHEN Call_Status = ''ANSWERED'' THEN 1 ELSE 0 END) Call_Ansd, SUM(CASE WHEN Call_Status = ''ABANDONED'' THEN 1 ELSE 0 END) Call_Abnd, SUM(Duration) Total_Talk_Time, ISNULL(SUM(Duration) / NULLIF(SUM(CASE WHEN Call_Status = ''ANSWERED'' THEN 1 ELSE 0 END), 0), 0) Avg_Talk_Time, ISNULL(SUM(CASE WHEN Call_Status = ''ANSWERED'' THEN Wait_Time ELSE 0 END) / NULLIF(SUM(CASE WHEN Call_Status = ''ANSWERED'' THEN 1 ELSE 0 END), 0), 0) Avg_Answer_Speed FROM CDR WHERE out_in = ''ACD'' ' + @SqlCondition + ' GROUP BY Queue_Name, CONVERT(VARCHAR, Call_Date, 103) ORDER BY Queue_Name')
+END
+GO
+-- Queue calls by queue and hour (CDR_Performance).
+CREATE PROCEDURE getACDReportHourly @SqlCondition NVARCHAR(MAX), @sDuration NVARCHAR(50)
+AS
+BEGIN
+    EXEC('SELECT Queue_Name, RIGHT(''0'' + CONVERT(VARCHAR, DATEPART(hh, Call_Date)), 2) + '':00'' Call_Period, COUNT(*) Call_Offered, SUM(CASE WHEN Call_Status = ''ANSWERED'' THEN 1 ELSE 0 END) Call_Ansd, SUM(CASE WHEN Call_Status = ''ABANDONED'' THEN 1 ELSE 0 END) Call_Abnd, SUM(Duration) Total_Talk_Time, ISNULL(SUM(Duration) / NULLIF(SUM(CASE WHEN Call_Status = ''ANSWERED'' THEN 1 ELSE 0 END), 0), 0) Avg_Talk_Time, ISNULL(SUM(CASE WHEN Call_Status = ''ANSWERED'' THEN Wait_Time ELSE 0 END) / NULLIF(SUM(CASE WHEN Call_Status = ''ANSWERED'' THEN 1 ELSE 0 END), 0), 0) Avg_Answer_Speed FROM CDR WHERE out_in = ''ACD'' ' + @SqlCondition + ' GROUP BY Queue_Name, DATEPART(hh, Call_Date) ORDER BY Queue_Name, DATEPART(hh, Call_Date)')
+END
+GO
+-- Queue calls by date (CDR_Performance1).
+CREATE PROCEDURE getDatewisePerformanceReport @sSQlCondition NVARCHAR(MAX)
+AS
+BEGIN
+    EXEC('SELECT CONVERT(VARCHAR, Call_Date, 103) Call_Date, COUNT(*) Call_Offered, SUM(CASE WHEN Call_Status = ''ANSWERED'' THEN 1 ELSE 0 END) Call_Ansd, SUM(CASE WHEN Call_Status = ''ABANDONED'' THEN 1 ELSE 0 END) Call_Abnd, SUM(Duration) Total_Talk_Time, ISNULL(SUM(Duration) / NULLIF(SUM(CASE WHEN Call_Status = ''ANSWERED'' THEN 1 ELSE 0 END), 0), 0) Avg_Talk_Time FROM CDR WHERE out_in = ''ACD'' ' + @sSQlCondition + ' GROUP BY CONVERT(VARCHAR, Call_Date, 103) ORDER BY CONVERT(VARCHAR, Call_Date, 103)')
+END
+GO
+-- Queue calls by date and queue (ACDPerFormance).
+CREATE PROCEDURE getACDPerformanceReportDateWise @SqlCondition1 NVARCHAR(MAX), @SqlCondition2 NVARCHAR(MAX)
+AS
+BEGIN
+    EXEC('SELECT CONVERT(VARCHAR, Call_Date, 103) Call_Date, Queue_Name, COUNT(*) Call_Offered, SUM(CASE WHEN Call_Status = ''ANSWERED'' THEN 1 ELSE 0 END) Call_Ansd, SUM(CASE WHEN Call_Status = ''ABANDONED'' THEN 1 ELSE 0 END) Call_Abnd FROM CDR WHERE out_in = ''ACD'' ' + @SqlCondition1 + ' ' + @SqlCondition2 + ' GROUP BY CONVERT(VARCHAR, Call_Date, 103), Queue_Name ORDER BY CONVERT(VARCHAR, Call_Date, 103), Queue_Name')
+END
+GO
+-- Every call record (CDR).
+CREATE PROCEDURE getDateWiseCDR @sSQlCondition NVARCHAR(MAX)
+AS
+BEGIN
+    EXEC('SELECT Call_Date, Phone_no, Called_No, did_no, out_in, Agent_Name, Duration FROM CDR WHERE 1 = 1 ' + @sSQlCondition + ' ORDER BY Call_Date')
+END
+GO
+-- Calls by agent (CDRSummary).
+CREATE PROCEDURE getAgentCDRSummary @sSQlCondition NVARCHAR(MAX)
+AS
+BEGIN
+    EXEC('SELECT Agent_Name Name, COUNT(*) Total_Calls, SUM(CASE WHEN out_in = ''OUT'' THEN 0 ELSE 1 END) Incoming_Calls, SUM(CASE WHEN out_in = ''OUT'' THEN 1 ELSE 0 END) Outgoing_Calls, SUM(Duration) Total_Duration FROM CDR WHERE 1 = 1 ' + @sSQlCondition + ' GROUP BY Agent_Name ORDER BY Agent_Name')
+END
+GO
+-- Calls by extension (CDRSummary).
+CREATE PROCEDURE getExtensionCDRSummary @sSQlCondition NVARCHAR(MAX)
+AS
+BEGIN
+    EXEC('SELECT Phone_no Name, COUNT(*) Total_Calls, SUM(CASE WHEN out_in = ''OUT'' THEN 0 ELSE 1 END) Incoming_Calls, SUM(CASE WHEN out_in = ''OUT'' THEN 1 ELSE 0 END) Outgoing_Calls, SUM(Duration) Total_Duration FROM CDR WHERE 1 = 1 ' + @sSQlCondition + ' GROUP BY Phone_no ORDER BY Phone_no')
+END
+GO
+-- Calls by who ended them (CallEndAt).
+CREATE PROCEDURE getCalledEndSummary @sSQlCondition NVARCHAR(MAX)
+AS
+BEGIN
+    EXEC('SELECT Call_End_By Call_End_At, COUNT(*) Count_No FROM CDR WHERE 1 = 1 ' + @sSQlCondition + ' GROUP BY Call_End_By ORDER BY Call_End_By')
+END
+GO
+-- The agent state figures of AMS_Log grouped by @GroupBy, shown as @Columns (AMSReport); the
+-- AMS procedures below call it.
+CREATE PROCEDURE getAMSSummary @Columns NVARCHAR(500), @GroupBy NVARCHAR(500), @SqlCondition NVARCHAR(MAX)
+AS
+BEGIN
+    EXEC('SELECT ' + @Columns + ', SUM(CASE WHEN State = ''RING'' THEN 1 ELSE 0 END) Call_Offered, SUM(CASE WHEN State = ''TALK'' THEN 1 ELSE 0 END) Call_Ansd, SUM(CASE WHEN State = ''ABANDON'' THEN 1 ELSE 0 END) Call_Abnd, SUM(CASE WHEN State = ''OUTGOING'' THEN 1 ELSE 0 END) Outgoing_Call, SUM(CASE WHEN State = ''OUTTALK'' THEN 1 ELSE 0 END) CallConnected_Outgoing, '
+        + 'SUM(CASE WHEN State = ''RING'' THEN 1 ELSE 0 END) Total_Ring, SUM(CASE WHEN State = ''HOLD'' THEN 1 ELSE 0 END) Total_Hold, SUM(CASE WHEN State = ''BREAK'' THEN 1 ELSE 0 END) Total_Break, SUM(CASE WHEN State = ''EMAIL'' THEN 1 ELSE 0 END) Total_EMail, '
+        + 'SUM(CASE WHEN State = ''TALK'' THEN Duration ELSE 0 END) Incoming_Talk_Time, SUM(CASE WHEN State = ''OUTTALK'' THEN Duration ELSE 0 END) Outgoing_Talk_Time, SUM(CASE WHEN State = ''EMAIL'' THEN Duration ELSE 0 END) Email_Time, SUM(CASE WHEN State IN (''TALK'', ''OUTTALK'') THEN Duration ELSE 0 END) Total_Talk_Time, '
+        + 'SUM(CASE WHEN State = ''RING'' THEN Duration ELSE 0 END) Total_Ring_Time, SUM(CASE WHEN State = ''ABANDON'' THEN Duration ELSE 0 END) Abandon_Time, SUM(CASE WHEN State = ''IDLE'' THEN Duration ELSE 0 END) Idle_Time, SUM(CASE WHEN State = ''BREAK'' THEN Duration ELSE 0 END) Break_Time, SUM(CASE WHEN State = ''BUSY'' THEN Duration ELSE 0 END) Busy, SUM(CASE WHEN State = ''HOLD'' THEN Duration ELSE 0 END) Hold_Time, '
+        + 'SUM(Duration) Total_Time, SUM(CASE WHEN State <> ''LOGOUT'' THEN Duration ELSE 0 END) / 3600 Login_Hrs, SUM(CASE WHEN BREAK_NAME = ''Tea'' THEN 1 ELSE 0 END) Total_Break1, SUM(CASE WHEN BREAK_NAME = ''Lunch'' THEN 1 ELSE 0 END) Total_Break2, SUM(CASE WHEN BREAK_NAME = ''Tea'' THEN Duration ELSE 0 END) Break_Time1, SUM(CASE WHEN BREAK_NAME = ''Lunch'' THEN Duration ELSE 0 END) Break_Time2, '
+        + 'SUM(CASE WHEN State = ''LOGIN'' THEN 1 ELSE 0 END) Login_Count, SUM(CASE WHEN State = ''LOGOUT'' THEN 1 ELSE 0 END) Logout_Count FROM AMS_Log WHERE 1 = 1 ' + @SqlCondition + ' GROUP BY ' + @GroupBy + ' ORDER BY ' + @GroupBy)
+END
+GO
+-- getAMSAgentSummary and getAMSDateWiseSummary take their condition as it is; the others take it
+-- with its quotes doubled once more, as SendReport passes it, and hand it on inside a string.
+CREATE PROCEDURE getAMSAgentSummary @sSQlCondition NVARCHAR(MAX)
+AS
+BEGIN
+    EXEC getAMSSummary 'Agent_Name', 'Agent_Name', @sSQlCondition
+END
+GO
+CREATE PROCEDURE getAMSDateWiseSummary @sSQlCondition NVARCHAR(MAX)
+AS
+BEGIN
+    EXEC getAMSSummary 'CONVERT(VARCHAR, Log_Date, 103) Log_Period', 'CONVERT(VARCHAR, Log_Date, 103)', @sSQlCondition
+END
+GO
+CREATE PROCEDURE getAMSAgentSummaryDateWise @sSQlCondition NVARCHAR(MAX)
+AS
+BEGIN
+    EXEC('EXEC getAMSSummary ''Agent_Name, CONVERT(VARCHAR, Log_Date, 103) Log_Period'', ''Agent_Name, CONVERT(VARCHAR, Log_Date, 103)'', ''' + @sSQlCondition + '''')
+END
+GO
+CREATE PROCEDURE getAMSAgentSummaryTimeWise @sSQlCondition NVARCHAR(MAX)
+AS
+BEGIN
+    EXEC('EXEC getAMSSummary ''Agent_Name, CONVERT(VARCHAR, DATEPART(hh, Log_Date)) Log_Period'', ''Agent_Name, CONVERT(VARCHAR, DATEPART(hh, Log_Date))'', ''' + @sSQlCondition + '''')
+END
+GO
+CREATE PROCEDURE getAMSCampaignSummary @sSQlCondition NVARCHAR(MAX)
+AS
+BEGIN
+    EXEC('EXEC getAMSSummary ''Campaign_Name'', ''Campaign_Name'', ''' + @sSQlCondition + '''')
+END
+GO
+CREATE PROCEDURE getAMSCampaignSummaryDateWise @sSQlCondition NVARCHAR(MAX)
+AS
+BEGIN
+    EXEC('EXEC getAMSSummary ''Campaign_Name, CONVERT(VARCHAR, Log_Date, 103) Log_Period'', ''Campaign_Name, CONVERT(VARCHAR, Log_Date, 103)'', ''' + @sSQlCondition + '''')
+END
+GO
+-- The agent figures of AMS_Log (@sSQlCondition1) for the agents with calls in CDR (@sSQlCondition2).
+CREATE PROCEDURE getAMSAgentSummaryWithCDR @sSQlCondition1 NVARCHAR(MAX), @sSQlCondition2 NVARCHAR(MAX)
+AS
+BEGIN
+    EXEC('EXEC getAMSSummary ''Agent_Name'', ''Agent_Name'', ''' + @sSQlCondition1 + ' AND Agent_Name IN (SELECT Agent_Name FROM CDR WHERE 1 = 1 ' + @sSQlCondition2 + ')''')
+END
+GO

@@ -14,7 +14,7 @@ namespace JalvoVia.DataSet
         public DateWise()
         {
             DataSetName = "DateWise";
-            AMS_Log = ReportTables.Add(this, "AMS_Log", "Log_Date:DateTime", "Extention_No", "Agent_Name", "State", "BREAK_NAME", "Campaign_Name");
+            AMS_Log = ReportTables.Add(this, "AMS_Log", "Log_Date:DateTime", "Extention_No", "Agent_Name", "Campaign_Name", "State", "BREAK_NAME", "Duration:Int32");
         }
     }
 
