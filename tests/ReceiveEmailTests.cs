@@ -100,5 +100,29 @@ namespace JalvoVia.Tests
             string trace = File.ReadAllText("trace\\Inbox" + DateTime.Now.ToString("ddMMyyyy") + ".txt");
             Assert.Contains("Error connecting Mail box(", trace);
         }
+
+        [Fact]
+        public void TicketIdIsReadFromTheSubject()
+        {
+            string ticketId, replySubject;
+            using (ReceiveEmail form = new ReceiveEmail())
+            {
+                Assert.True(form.retriveTicketId("Re: Ticket Id:-123 Printer", out ticketId, out replySubject));
+                Assert.Equal("123", ticketId);
+                Assert.False(form.retriveTicketId("Ticket Id:-x12", out ticketId, out replySubject));
+                Assert.Equal("", ticketId);
+                Assert.False(form.retriveTicketId("Printer broken", out ticketId, out replySubject));
+            }
+        }
+
+        [Fact]
+        public void BodyIsTheTextPartAndNotTheAttachment()
+        {
+            string raw = "Subject: x\r\nMIME-Version: 1.0\r\nContent-Type: multipart/mixed; boundary=\"b1\"\r\n\r\n--b1\r\nContent-Type: multipart/alternative; boundary=\"b2\"\r\n\r\n--b2\r\nContent-Type: text/plain\r\n\r\nHello\r\n--b2--\r\n--b1\r\nContent-Type: text/plain; name=a.txt\r\nContent-Disposition: attachment; filename=a.txt\r\n\r\nsecret\r\n--b1--\r\n";
+            Pop3.RxMailMessage message = Pop3.RxMailMessage.FromMime(MimeKit.MimeMessage.Load(new MemoryStream(System.Text.Encoding.ASCII.GetBytes(raw))));
+            using (ReceiveEmail form = new ReceiveEmail())
+                Assert.Equal("Hello", form.getEmailBody(message, string.Empty).Trim());
+            Assert.Equal("a.txt", Assert.Single(message.Attachments).Name);
+        }
     }
 }
