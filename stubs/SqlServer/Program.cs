@@ -148,13 +148,13 @@ class Tds
         return w;
     }
 
-    // sp_executesql (or a procedure by name): the statement, its declarations, then the values.
+    // sp_executesql: the statement, its declarations, then the values of its parameters.
     W Rpc(byte[] payload)
     {
         var r = new BinaryReader(new MemoryStream(payload));
         r.BaseStream.Position = AllHeaders(payload);
         int nameLength = r.ReadUInt16();
-        string procedure = nameLength == 0xFFFF ? (r.ReadUInt16() == 10 ? "sp_executesql" : "") : Encoding.Unicode.GetString(r.ReadBytes(nameLength * 2));
+        r.ReadBytes(nameLength == 0xFFFF ? 2 : nameLength * 2);
         r.ReadUInt16();
         var values = new List<(string name, object value)>();
         while (r.BaseStream.Position < r.BaseStream.Length)
@@ -163,77 +163,41 @@ class Tds
             r.ReadByte();
             values.Add((name, ReadValue(r)));
         }
-        if (procedure != "sp_executesql")
-            return Batch("exec " + procedure + " " + string.Join(",", values.Select(v => v.name + " = " + Literal(v.value))), null, true);
         var parameters = new Dictionary<string, object>();
         foreach (var v in values.Skip(2)) parameters[v.name] = v.value;
         return Batch((string)values[0].value, parameters, true);
     }
 
-    static string Literal(object value) => value switch
-    {
-        null => "NULL",
-        string s => "'" + s.Replace("'", "''") + "'",
-        DateTime d => "'" + d.ToString("yyyy-MM-dd HH:mm:ss.fff") + "'",
-        bool b => b ? "1" : "0",
-        IFormattable f => f.ToString(null, System.Globalization.CultureInfo.InvariantCulture),
-        _ => value.ToString()
-    };
-
+    // The values SqlClient sends for strings, whole numbers, floats, bit and datetime.
     static object ReadValue(BinaryReader r)
     {
         byte type = r.ReadByte();
-        switch (type)
+        if (type == 0xE7)
         {
-            case 0xE7: case 0xA7: case 0xEF: case 0xAF:
-                {
-                    int max = r.ReadUInt16();
-                    r.ReadBytes(5);
-                    byte[] bytes;
-                    if (max == 0xFFFF)
-                    {
-                        ulong total = r.ReadUInt64();
-                        if (total == ulong.MaxValue) return null;
-                        var ms = new MemoryStream();
-                        for (int chunk; (chunk = r.ReadInt32()) > 0;) ms.Write(r.ReadBytes(chunk));
-                        bytes = ms.ToArray();
-                    }
-                    else
-                    {
-                        int length = r.ReadUInt16();
-                        if (length == 0xFFFF) return null;
-                        bytes = r.ReadBytes(length);
-                    }
-                    return type is 0xE7 or 0xEF ? Encoding.Unicode.GetString(bytes) : Encoding.Latin1.GetString(bytes);
-                }
-            case 0x26: case 0x68: case 0x6D: case 0x6F:
-                {
-                    r.ReadByte();
-                    int length = r.ReadByte();
-                    if (length == 0) return null;
-                    var b = r.ReadBytes(length);
-                    return type switch
-                    {
-                        0x68 => b[0] != 0,
-                        0x6D => length == 4 ? BitConverter.ToSingle(b) : BitConverter.ToDouble(b),
-                        0x6F => new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(b)).AddMilliseconds(BitConverter.ToUInt32(b, 4) * 10 / 3.0),
-                        _ => length switch { 1 => (object)(int)b[0], 2 => (int)BitConverter.ToInt16(b), 4 => BitConverter.ToInt32(b), _ => BitConverter.ToInt64(b) }
-                    };
-                }
-            case 0x6A: case 0x6C:
-                {
-                    r.ReadByte(); r.ReadByte();
-                    int scale = r.ReadByte();
-                    int length = r.ReadByte();
-                    if (length == 0) return null;
-                    int sign = r.ReadByte();
-                    var magnitude = new System.Numerics.BigInteger(r.ReadBytes(length - 1), isUnsigned: true);
-                    decimal value = (decimal)magnitude / (decimal)Math.Pow(10, scale);
-                    return sign == 1 ? value : -value;
-                }
-            default:
-                throw new NotSupportedException("parameter type 0x" + type.ToString("X2"));
+            int max = r.ReadUInt16();
+            r.ReadBytes(5);
+            if (max != 0xFFFF)
+            {
+                int length = r.ReadUInt16();
+                return length == 0xFFFF ? null : Encoding.Unicode.GetString(r.ReadBytes(length));
+            }
+            if (r.ReadUInt64() == ulong.MaxValue) return null;
+            var text = new MemoryStream();
+            for (int chunk; (chunk = r.ReadInt32()) > 0;) text.Write(r.ReadBytes(chunk));
+            return Encoding.Unicode.GetString(text.ToArray());
         }
+        if (type is not (0x26 or 0x68 or 0x6D or 0x6F)) throw new NotSupportedException("parameter type 0x" + type.ToString("X2"));
+        r.ReadByte();
+        int size = r.ReadByte();
+        if (size == 0) return null;
+        var b = r.ReadBytes(size);
+        return type switch
+        {
+            0x68 => b[0] != 0,
+            0x6D => size == 4 ? BitConverter.ToSingle(b) : BitConverter.ToDouble(b),
+            0x6F => new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(b)).AddMilliseconds(BitConverter.ToUInt32(b, 4) * 10 / 3.0),
+            _ => size switch { 1 => (object)(int)b[0], 2 => (int)BitConverter.ToInt16(b), 4 => BitConverter.ToInt32(b), _ => BitConverter.ToInt64(b) }
+        };
     }
 
     W Batch(string sql, Dictionary<string, object> parameters, bool rpc)
