@@ -20,6 +20,8 @@ public class FunctionClass
     SqlCommand command;
     private static Exception _LastException; // Last error thrown
     public static string userName = "";
+    // Held while a trace line is appended, so that two threads never append to one trace file at once
+    public static readonly object traceFileLock = new object();
 
     /// <summary>
     /// The last exception that was thrown
@@ -113,9 +115,16 @@ public class FunctionClass
         OdbcCommand cmd = new OdbcCommand(sqlString, odbcCon);
         DataTable empTable = new DataTable();
 
-        odbcCon.Open();
-        empTable.Load(cmd.ExecuteReader());
-        odbcCon.Close();
+        try
+        {
+            odbcCon.Open();
+            using (OdbcDataReader reader = cmd.ExecuteReader())
+                empTable.Load(reader);
+        }
+        finally
+        {
+            odbcCon.Close();
+        }
 
         return empTable;
     }
@@ -177,7 +186,8 @@ public class FunctionClass
             finally
             {
                 //Close the connection
-                command.Dispose();
+                if (command != null)
+                    command.Dispose();
                 CloseConnection();
             }
         }
@@ -218,7 +228,8 @@ public class FunctionClass
             finally
             {
                 //Close the connection
-                command.Dispose();
+                if (command != null)
+                    command.Dispose();
                 CloseConnection();
             }
         }
@@ -257,7 +268,8 @@ public class FunctionClass
             finally
             {
                 //Close the connection
-                command.Dispose();
+                if (command != null)
+                    command.Dispose();
                 CloseConnection();
             }
         }
@@ -714,6 +726,8 @@ public class FunctionClass
                     case "System.Int32":
                     case "System.Int64":
                     case "System.Decimal":
+                    case "System.Double":
+                    case "System.Byte":
                         if (strValue == "")
                         { strFieldValue = "0"; }
                         else { strFieldValue = strValue; }
@@ -722,6 +736,11 @@ public class FunctionClass
                         if (strValue == "")
                         { strFieldValue = "''"; }
                         else { strFieldValue = "'" + EscapeSql(strValue) + "'"; }
+                        break;
+                    case "System.Boolean":
+                        if (strValue == "")
+                        { strFieldValue = "0"; }
+                        else { strFieldValue = Convert.ToBoolean(strValue) ? "1" : "0"; }
                         break;
                     case "System.DateTime":
                         if (strValue == "")
@@ -964,7 +983,7 @@ public class FunctionClass
             ExecuteCommand("ALTER TABLE " + tableName + " ADD " + columnName + " " + dataType);
 
             if ((dataType != "datetime" || value != "NULL") && IsColumnExist(tableName, columnName))
-                ExecuteCommand("UPDATE " + tableName + " SET " + columnName + " = '" + value + "'");
+                ExecuteCommand("UPDATE " + tableName + " SET " + columnName + " = '" + EscapeSql(value) + "'");
         }
     }
     public void AlterColumn(string tableName, string columnName, string datatype)
@@ -1056,7 +1075,7 @@ public class FunctionClass
         {
             if (!string.IsNullOrEmpty(emailServer))
             {
-                System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Ssl3;
+                System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
                 System.Net.Mail.MailMessage msg = new System.Net.Mail.MailMessage();
                 msg.To.Add(emailTo);
 
@@ -1070,7 +1089,7 @@ public class FunctionClass
                 client.Host = emailServer;
                 client.Credentials = new System.Net.NetworkCredential(userName, password);
 
-                if (Convert.ToBoolean(dt.Rows[0]["Enable_Ssl"]) && dt.Rows[0]["Enable_Ssl"] != null)
+                if (dt.Rows[0]["Enable_Ssl"] != DBNull.Value && Convert.ToBoolean(dt.Rows[0]["Enable_Ssl"]))
                     client.EnableSsl = true;
 
                 if (dt.Rows[0]["SMTP_Port"].ToString() != "" && dt.Rows[0]["SMTP_Port"] != null)
@@ -1078,6 +1097,8 @@ public class FunctionClass
 
                 client.Send(msg);
             }
+            else
+                return "E-Mail server is not set.";
         }
         catch (Exception e)
         {
@@ -1095,7 +1116,7 @@ public class FunctionClass
         {
             if (!string.IsNullOrEmpty(emailServer))
             {
-                System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Ssl3;
+                System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
                 System.Net.Mail.MailMessage msg = new System.Net.Mail.MailMessage();
                 msg.To.Add(emailTo);
 
@@ -1113,9 +1134,12 @@ public class FunctionClass
                     client.EnableSsl = true;
 
                 if (smtpPort.Trim() == "") client.Port = 587;
+                else client.Port = Convert.ToInt32(smtpPort);
 
                 client.Send(msg);
             }
+            else
+                return "E-Mail server is not set.";
         }
         catch (Exception e)
         {
@@ -1134,7 +1158,7 @@ public class FunctionClass
         {
             if (!string.IsNullOrEmpty(emailServer))
             {
-                System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Ssl3;
+                System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
                 System.Net.Mail.MailMessage msg = new System.Net.Mail.MailMessage();
                 msg.To.Add(emailTo);
 
@@ -1164,8 +1188,11 @@ public class FunctionClass
 
                 if (smtpPort.Trim() == "") client.Port = 587;
 
-                client.Send(msg);
+                using (msg)
+                    client.Send(msg);
             }
+            else
+                return "E-Mail server is not set.";
         }
         catch (Exception e)
         {
@@ -1208,7 +1235,7 @@ public class FunctionClass
         {
             if (!string.IsNullOrEmpty(APIString) && !string.IsNullOrEmpty(phoneNo))
             {
-                string uri = string.Format(APIString, phoneNo, SMS);
+                string uri = string.Format(APIString, phoneNo, Uri.EscapeDataString(SMS));
 
                 System.Net.HttpWebRequest httpWebRequest = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(uri);
 

@@ -65,6 +65,8 @@ public class ReceiveEmail : Form
     private bool enableAutoReply = false;
     private bool enableAutoDeleteEmail = false;
     private bool StopIncoming = true;
+    private bool isReadingEmail = false;
+    private bool stopReadingEmail = false;
 
     private int noOfMaxTry = 10;
 
@@ -101,6 +103,7 @@ public class ReceiveEmail : Form
             {
                 if (CheckConnection.IsConnectedToInternet())
                 {
+                isReadingEmail = true;
                 Thread t = new Thread(new ThreadStart(readEmail));
                 t.Start();
                 }
@@ -149,7 +152,7 @@ public class ReceiveEmail : Form
 
         decimal newstepValue,leftstepValue;
 
-        for (int x = 0; x < iTotalMailBox; x++)
+        for (int x = 0; x < iTotalMailBox && !stopReadingEmail; x++)
         {
             sQueue_Id = dtMailbox.Rows[x]["Queue_Id"].ToString();
 
@@ -174,7 +177,7 @@ public class ReceiveEmail : Form
                     leftstepValue = mainstepValue;                
                 }
 
-                while (iNoOfEmailsLeft > 0)
+                while (iNoOfEmailsLeft > 0 && !stopReadingEmail)
                 {
                     emailunique = getEmailUniqueId(emailBox[x], iNoOfEmails - iNoOfEmailsLeft + 1);
 
@@ -183,7 +186,8 @@ public class ReceiveEmail : Form
                     if (email != null)
                     {
                         string emailmessageId = string.IsNullOrEmpty(email.MessageId) ? "" : email.MessageId;
-                        if (!isEmailExist(emailunique, emailmessageId))
+                        bool isEmailSaved = isEmailExist(emailunique, emailmessageId);
+                        if (!isEmailSaved)
                         {
 
                             // read raw content of email for debugging purpose (and maybe custom parsing)
@@ -196,7 +200,7 @@ public class ReceiveEmail : Form
                                 continue;
                             }
 
-                            saveEmail(emailBox[x].ClientId, emailBox[x].ClientName, emailunique, email, rawContent, sInitialStatus, sQueue_Id, out iSrNo);
+                            isEmailSaved = saveEmail(emailBox[x].ClientId, emailBox[x].ClientName, emailunique, email, rawContent, sInitialStatus, sQueue_Id, out iSrNo);
 
                             if (iSrNo > 0)
                             {
@@ -245,7 +249,7 @@ public class ReceiveEmail : Form
                                     //send a auto reply
                                     if (enableAutoReply && FunctionClassObj.StringToInt(dtMailbox.Rows[x]["Auto_Reply_Email"].ToString()) > 0)
                                     {
-                                        saveReplyEmail(sTicketId, "Auto Reply Email", dtMailbox.Rows[x]["Default_Account_Id"].ToString(), dtMailbox.Rows[x]["Email_Id"].ToString(), email.From.ToString().Replace("'", "''"), dtMailbox.Rows[x]["Email_Subject"].ToString().Replace("##Ticket_Id##", sTicketId).Replace("##Email_Subject##", email.Subject.ToString().Replace("'","''")).Replace("##Ticket_Status##", sInitialStatusNAme), WebUtility.HtmlDecode(dtMailbox.Rows[x]["Template_Body"].ToString()).Replace("##Ticket_Id##", sTicketId).Replace("##Ticket_Status##", sInitialStatusNAme).Replace("##Email_Subject##", email.Subject.ToString().Replace("'", "''")).Replace("##Email_Message##", getEmailBody(email, string.Empty).Replace("'", "''")), "NEW", sInitialStatus, "0", sQueue_Id, "0");
+                                        saveReplyEmail(sTicketId, "Auto Reply Email", dtMailbox.Rows[x]["Default_Account_Id"].ToString(), dtMailbox.Rows[x]["Email_Id"].ToString(), email.From.ToString().Replace("'", "''"), dtMailbox.Rows[x]["Email_Subject"].ToString().Replace("'", "''").Replace("##Ticket_Id##", sTicketId).Replace("##Email_Subject##", email.Subject.ToString().Replace("'","''")).Replace("##Ticket_Status##", sInitialStatusNAme.Replace("'", "''")), WebUtility.HtmlDecode(dtMailbox.Rows[x]["Template_Body"].ToString()).Replace("'", "''").Replace("##Ticket_Id##", sTicketId).Replace("##Ticket_Status##", sInitialStatusNAme.Replace("'", "''")).Replace("##Email_Subject##", email.Subject.ToString().Replace("'", "''")).Replace("##Email_Message##", getEmailBody(email, string.Empty).Replace("'", "''")), "NEW", sInitialStatus, "0", sQueue_Id, "0");
                                      
                                         // Entry into Log Table 
                                         FunctionClassObj.TicketActionLog(FunctionClassObj.StringToInt(sTicketId), 0, "Auto Reply", "Auto email send for new ticket with ticket id to email sender.");
@@ -271,7 +275,7 @@ public class ReceiveEmail : Form
 
                         }
 
-                        if (enableAutoDeleteEmail)
+                        if (enableAutoDeleteEmail && isEmailSaved)
                             deleteEmailFromMailBox(emailBox[x], iNoOfEmails - iNoOfEmailsLeft + 1);
                     }
 
@@ -289,6 +293,7 @@ public class ReceiveEmail : Form
 
         System.Threading.Thread.Sleep(1000);
 
+        isReadingEmail = false;
         closeThisForm();
     }
 
@@ -560,20 +565,25 @@ public class ReceiveEmail : Form
     {
         int Length = 256;
         Byte[] buffer = new Byte[Length];
-        int bytesRead = readStream.Read(buffer, 0, Length);
-
-        // write the required bytes   
-        while (bytesRead > 0)
+        try
         {
-            writeStream.Write(buffer, 0, bytesRead);
-            bytesRead = readStream.Read(buffer, 0, Length);
+            int bytesRead = readStream.Read(buffer, 0, Length);
+
+            // write the required bytes   
+            while (bytesRead > 0)
+            {
+                writeStream.Write(buffer, 0, bytesRead);
+                bytesRead = readStream.Read(buffer, 0, Length);
+            }
         }
+        finally
+        {
+            readStream.Close();
+            writeStream.Close();
 
-        readStream.Close();
-        writeStream.Close();
-
-        readStream.Dispose();
-        writeStream.Dispose();
+            readStream.Dispose();
+            writeStream.Dispose();
+        }
     }
 
     /// <summary>
@@ -1014,6 +1024,14 @@ public class ReceiveEmail : Form
 
     private void ReceiveEmail_FormClosing(object sender, FormClosingEventArgs e)
     {
+        // While mail is being read, reading stops after the current email and then closes this form.
+        if (isReadingEmail)
+        {
+            stopReadingEmail = true;
+            e.Cancel = true;
+            return;
+        }
+
         JalvoVia.Program.isReceivingEmail = false;
         traceWithTime("Receiving Email Closed");
     }

@@ -97,12 +97,13 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
     {
         try
         {
-            // Selects open tickets with no row yet in TMS_Ticket_Escalation_Matrix whose age in
-            // minutes has reached the queue threshold. The threshold is days*1440 + hrs*60 + mins,
+            // Selects open tickets whose age in minutes has reached the threshold of a matrix entry
+            // of their queue that has no row yet in TMS_Ticket_Escalation_Matrix for that ticket.
+            // The threshold is days*1440 + hrs*60 + mins,
             // so 1 day, 2 hrs, 30 mins gives 1440 + 120 + 30 = 1590 minutes. A queue with several
             // matrix rows yields one row per matrix entry, ordered by ticket and then by
             // threshold.
-            System.Data.DataTable dt = FunctionClassObj.GetData("SELECT TMS_Ticket_Master.Ticket_Id,TMS_Queue_Escalation_Matrix.Escalation_Matrix_Id,Default_Account_Id Account_Id,Display_Name Account_Name,Email_Id [From],[User_Name],Email_Password ,SMTP_Server,SMTP_Port,SMTP_isSSL,EMail_Ids [To],'Auto Escalation Email From ELVARO CRM :: ' + [Subject] [Subject],Body_Text [Conversation],Datediff(MI,Start_Date,GETDATE()) Ticket_Age,(Escalation_Days * 1440) + (Escalation_Hrs * 60) + Escalation_Mins EscalationMins,TMS_Ticket_Master.Status_Id,TMS_Ticket_Master.Priority_Id,TMS_Ticket_Master.Queue_Id,TMS_Ticket_Master.Login_Id FROM TMS_Ticket_Master LEFT JOIN TMS_Ticket_Escalation_Matrix ON TMS_Ticket_Master.Ticket_Id = TMS_Ticket_Escalation_Matrix.Ticket_Id JOIN TMS_Queue_Master ON TMS_Ticket_Master.Queue_Id = TMS_Queue_Master.Queue_Id JOIN TMS_Queue_Escalation_Matrix ON TMS_Ticket_Master.Queue_Id = TMS_Queue_Escalation_Matrix.Queue_Id JOIN TMS_Email_Accounts ON TMS_Queue_Master.Default_Account_Id = TMS_Email_Accounts.Account_Id WHERE isClosed = 0 AND TMS_Ticket_Escalation_Matrix.Ticket_Id IS NULL AND Datediff(MI,Start_Date,GETDATE()) >= ((Escalation_Days * 1440) + (Escalation_Hrs * 60) + Escalation_Mins) ORDER BY Ticket_Id,EscalationMins ");
+            System.Data.DataTable dt = FunctionClassObj.GetData("SELECT TMS_Ticket_Master.Ticket_Id,TMS_Queue_Escalation_Matrix.Escalation_Matrix_Id,Default_Account_Id Account_Id,Display_Name Account_Name,Email_Id [From],[User_Name],Email_Password ,SMTP_Server,SMTP_Port,SMTP_isSSL,EMail_Ids [To],'Auto Escalation Email From ELVARO CRM :: ' + [Subject] [Subject],Body_Text [Conversation],Datediff(MI,Start_Date,GETDATE()) Ticket_Age,(Escalation_Days * 1440) + (Escalation_Hrs * 60) + Escalation_Mins EscalationMins,TMS_Ticket_Master.Status_Id,TMS_Ticket_Master.Priority_Id,TMS_Ticket_Master.Queue_Id,TMS_Ticket_Master.Login_Id FROM TMS_Ticket_Master JOIN TMS_Queue_Master ON TMS_Ticket_Master.Queue_Id = TMS_Queue_Master.Queue_Id JOIN TMS_Queue_Escalation_Matrix ON TMS_Ticket_Master.Queue_Id = TMS_Queue_Escalation_Matrix.Queue_Id LEFT JOIN TMS_Ticket_Escalation_Matrix ON TMS_Ticket_Master.Ticket_Id = TMS_Ticket_Escalation_Matrix.Ticket_Id AND TMS_Queue_Escalation_Matrix.Escalation_Matrix_Id = TMS_Ticket_Escalation_Matrix.Escalation_Matrix_Id JOIN TMS_Email_Accounts ON TMS_Queue_Master.Default_Account_Id = TMS_Email_Accounts.Account_Id WHERE isClosed = 0 AND TMS_Ticket_Escalation_Matrix.Ticket_Id IS NULL AND Datediff(MI,Start_Date,GETDATE()) >= ((Escalation_Days * 1440) + (Escalation_Hrs * 60) + Escalation_Mins) ORDER BY Ticket_Id,EscalationMins ");
             traceWithTime("Total : " + dt.Rows.Count + " Ticket(s) found for Auto Escalation.");
             foreach (System.Data.DataRow dr in dt.Rows)
             {
@@ -390,24 +391,30 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
 	}
 
 	/// <summary>
-	/// Copies in 256-byte chunks until Read returns 0, then closes both streams. Callers must not
-	/// reuse either stream afterwards.
+	/// Copies in 256-byte chunks until Read returns 0, then closes both streams, also when the
+	/// copy throws. Callers must not reuse either stream afterwards.
 	/// </summary>
 	private void ReadWriteStream(Stream readStream, Stream writeStream)
 	{
 		int length = 256;
 		Byte[] buffer = new Byte[length];
-		int bytesRead = readStream.Read(buffer, 0, length);
-		// write the required bytes 
-		while (bytesRead > 0)
+		try
 		{
-			writeStream.Write(buffer, 0, bytesRead);
-			bytesRead = readStream.Read(buffer, 0, length);
+			int bytesRead = readStream.Read(buffer, 0, length);
+			// write the required bytes 
+			while (bytesRead > 0)
+			{
+				writeStream.Write(buffer, 0, bytesRead);
+				bytesRead = readStream.Read(buffer, 0, length);
+			}
 		}
-		readStream.Close();
-		writeStream.Close();
-		readStream.Dispose();
-		writeStream.Dispose();
+		finally
+		{
+			readStream.Close();
+			writeStream.Close();
+			readStream.Dispose();
+			writeStream.Dispose();
+		}
 	}
 
 	public void saveEmailAttachements(string sAttachementSaveDir, Attachment paraEmailAttachement, int iSrNo)
@@ -447,7 +454,7 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
 		try
 		{
 			traceWithTime(paraMailBox.ClientName + " : deleteing Email No. " + paraEmailNo);
-			paraMailBox.DeleteEmail(1);
+			paraMailBox.DeleteEmail(paraEmailNo);
 			traceWithTime(paraMailBox.ClientName + " : Email No. " + paraEmailNo + " deleted from Mail Box");
 		}
 		catch (Exception e)
@@ -649,10 +656,11 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
 	{
 		try
 		{
-            traceMessageText = DateTime.Now.ToString("hh:mm:ss ") + message;
+            string traceMessageText = DateTime.Now.ToString("hh:mm:ss ") + message;
 			new_foo(traceMessageText);
             if (enableTracingToFile)
-                System.IO.File.AppendAllText((sTracingFolder) + @"\CRMClient" + DateTime.Now.ToString("ddMMyyyy") + ".txt", traceMessageText + System.Environment.NewLine);
+                lock (FunctionClass.traceFileLock)
+                    System.IO.File.AppendAllText((sTracingFolder) + @"\CRMClient" + DateTime.Now.ToString("ddMMyyyy") + ".txt", traceMessageText + System.Environment.NewLine);
 		}
 		catch (Exception tmex)
 		{
@@ -754,7 +762,7 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
 	#region Auto Escalation
 	/// <summary>
 	/// Writes the conversation record and then the escalation-matrix row. The second insert is what
-	/// excludes the ticket from later escalation queries. If the first insert throws, the second is
+	/// excludes the ticket from later escalation queries at that level. If the first insert throws, the second is
 	/// skipped and the ticket remains eligible.
 	/// </summary>
 	public bool saveEscalationEmail(string iTicketId, string iEscalation_Matrix_Id, string iMailBoxId, string sEmailFrom, string sEmailTo, string sSubject, string sConversation, string sStatus, string sStatus_Id, string sPriority_Id, string sQueue_Id, string sLogin_Id)

@@ -13,7 +13,7 @@ namespace JalvoVia.Tests
         static int NewQueue(string password, string name)
         {
             int account = Convert.ToInt32(Db.Scalar("INSERT INTO TMS_Email_Accounts(Display_Name,Email_Id,User_Name,Email_Password,POP3_Server,POP3_Port,POP3_isSSl,isActive) VALUES(@p0,'support@crm.example','support',@p1,'127.0.0.1',1110,0,1); SELECT SCOPE_IDENTITY()", name, password));
-            int template = Convert.ToInt32(Db.Scalar("INSERT INTO TMS_Template_Master(Email_Subject,Template_Body) VALUES(@p0,@p1); SELECT SCOPE_IDENTITY()", "Ticket Id:-##Ticket_Id## ##Email_Subject##", "Ticket ##Ticket_Id## is ##Ticket_Status##"));
+            int template = Convert.ToInt32(Db.Scalar("INSERT INTO TMS_Template_Master(Email_Subject,Template_Body) VALUES(@p0,@p1); SELECT SCOPE_IDENTITY()", "We've got it: Ticket Id:-##Ticket_Id## ##Email_Subject##", "Ticket ##Ticket_Id## is ##Ticket_Status##, we'll reply soon"));
             int queue = Convert.ToInt32(Db.Scalar("INSERT INTO TMS_Queue_Master(Queue_Name,Default_Account_Id,Auto_Reply_Email,isActive) VALUES(@p0,@p1,@p2,1); SELECT SCOPE_IDENTITY()", name, account, template));
             Db.Query("INSERT INTO TMS_Queue_EmailAccount(Queue_Id,Account_Id) VALUES(@p0,@p1)", queue, account);
             return queue;
@@ -74,8 +74,8 @@ namespace JalvoVia.Tests
             DataRow reply = Db.Query("SELECT Ticket_Id,[To],Subject,Conversation,Email_Status FROM TMS_Conversation_Master WHERE Conversation_Type = 'Auto Reply Email'").Rows[0];
             Assert.Equal(ticket, reply["Ticket_Id"]);
             Assert.Contains("ann@example.com", (string)reply["To"]);
-            Assert.Equal("Ticket Id:-" + ticket + " Printer broken", reply["Subject"]);
-            Assert.Equal("Ticket " + ticket + " is Open", reply["Conversation"]);
+            Assert.Equal("We've got it: Ticket Id:-" + ticket + " Printer broken", reply["Subject"]);
+            Assert.Equal("Ticket " + ticket + " is Open, we'll reply soon", reply["Conversation"]);
             Assert.Equal("NEW", reply["Email_Status"]);
 
             Db.RunUntilClosed(() => new ReceiveEmail());
@@ -99,6 +99,36 @@ namespace JalvoVia.Tests
             Assert.Equal("Invoice", incoming.Rows[0]["Subject"]);
             string trace = File.ReadAllText("trace\\Inbox" + DateTime.Now.ToString("ddMMyyyy") + ".txt");
             Assert.Contains("Error connecting Mail box(", trace);
+        }
+
+        [Fact]
+        public void CancelStopsReadingAfterTheCurrentEmail()
+        {
+            Reset();
+            NewQueue("support", "Support");
+            for (int i = 0; i < 20; i++)
+                Drop("Mail " + i, "c" + i + "@example.com", "Content-Type: text/plain\r\n\r\nHello\r\n");
+
+            Db.RunUntilClosed(() =>
+            {
+                ReceiveEmail form = new ReceiveEmail();
+                System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+                timer.Tick += (sender, e) =>
+                {
+                    if (Incoming().Rows.Count == 0) return;
+                    timer.Stop();
+                    ((System.Windows.Forms.Button)form.Controls["btnCancel"]).PerformClick();
+                };
+                timer.Start();
+                return form;
+            });
+
+            DataTable incoming = Incoming();
+            System.Threading.Thread.Sleep(3000);
+            Assert.Equal(incoming.Rows.Count, Incoming().Rows.Count);
+            Assert.InRange(incoming.Rows.Count, 1, 19);
+            foreach (DataRow row in incoming.Rows)
+                Assert.NotEqual(DBNull.Value, row["Ticket_Id"]);
         }
 
         [Fact]

@@ -52,9 +52,27 @@ namespace JalvoVia.Tests
         }
 
         [Fact]
-        public void WithNoMailServerTheEscalationIsStillRecorded()
+        public void EachLevelIsMailedOnceItIsReached()
         {
-            int old = NewTicket(NewQueue(null), "Server down", 90);
+            int queue = NewQueue(25);
+            int second = Convert.ToInt32(Db.Scalar("INSERT INTO TMS_Queue_Escalation_Matrix(Queue_Id,Escalation_Days,Escalation_Hrs,Escalation_Mins,EMail_Ids) VALUES(@p0,0,2,0,'head@crm.example'); SELECT SCOPE_IDENTITY()", queue));
+            int old = NewTicket(queue, "Server down", 90);
+
+            Assert.Equal("lead@crm.example", Assert.Single(Escalate()).To.ToString());
+            Db.Query("UPDATE TMS_Ticket_Master SET Start_Date = @p0 WHERE Ticket_Id = @p1", DateTime.Now.AddMinutes(-130), old);
+
+            Assert.Equal("head@crm.example", Assert.Single(Escalate()).To.ToString());
+            Assert.Equal(old, Db.Scalar("SELECT Ticket_Id FROM TMS_Ticket_Escalation_Matrix WHERE Escalation_Matrix_Id = @p0", second));
+            Assert.Empty(Escalate());
+        }
+
+        // No SMTP server listens on the default port 587 nor on 2526.
+        [Theory]
+        [InlineData(null)]
+        [InlineData(2526)]
+        public void WithNoMailServerTheEscalationIsStillRecorded(object smtpPort)
+        {
+            int old = NewTicket(NewQueue(smtpPort), "Server down", 90);
 
             Assert.Empty(Escalate());
 
