@@ -394,8 +394,6 @@ BEGIN
         + 'SUM(CASE WHEN State = ''LOGIN'' THEN 1 ELSE 0 END) Login_Count, SUM(CASE WHEN State = ''LOGOUT'' THEN 1 ELSE 0 END) Logout_Count FROM AMS_Log WHERE 1 = 1 ' + @SqlCondition + ' GROUP BY ' + @GroupBy + ' ORDER BY ' + @GroupBy)
 END
 GO
--- getAMSAgentSummary and getAMSDateWiseSummary take their condition as it is; the others take it
--- with its quotes doubled once more, as SendReport passes it, and hand it on inside a string.
 CREATE PROCEDURE getAMSAgentSummary @sSQlCondition NVARCHAR(MAX)
 AS
 BEGIN
@@ -411,31 +409,31 @@ GO
 CREATE PROCEDURE getAMSAgentSummaryDateWise @sSQlCondition NVARCHAR(MAX)
 AS
 BEGIN
-    EXEC('EXEC getAMSSummary ''Agent_Name, CONVERT(VARCHAR, Log_Date, 103) Log_Period'', ''Agent_Name, CONVERT(VARCHAR, Log_Date, 103)'', ''' + @sSQlCondition + '''')
+    EXEC getAMSSummary 'Agent_Name, CONVERT(VARCHAR, Log_Date, 103) Log_Period', 'Agent_Name, CONVERT(VARCHAR, Log_Date, 103)', @sSQlCondition
 END
 GO
 CREATE PROCEDURE getAMSAgentSummaryTimeWise @sSQlCondition NVARCHAR(MAX)
 AS
 BEGIN
-    EXEC('EXEC getAMSSummary ''Agent_Name, CONVERT(VARCHAR, DATEPART(hh, Log_Date)) Log_Period'', ''Agent_Name, CONVERT(VARCHAR, DATEPART(hh, Log_Date))'', ''' + @sSQlCondition + '''')
+    EXEC getAMSSummary 'Agent_Name, CONVERT(VARCHAR, DATEPART(hh, Log_Date)) Log_Period', 'Agent_Name, CONVERT(VARCHAR, DATEPART(hh, Log_Date))', @sSQlCondition
 END
 GO
 CREATE PROCEDURE getAMSCampaignSummary @sSQlCondition NVARCHAR(MAX)
 AS
 BEGIN
-    EXEC('EXEC getAMSSummary ''Campaign_Name'', ''Campaign_Name'', ''' + @sSQlCondition + '''')
+    EXEC getAMSSummary 'Campaign_Name', 'Campaign_Name', @sSQlCondition
 END
 GO
 CREATE PROCEDURE getAMSCampaignSummaryDateWise @sSQlCondition NVARCHAR(MAX)
 AS
 BEGIN
-    EXEC('EXEC getAMSSummary ''Campaign_Name, CONVERT(VARCHAR, Log_Date, 103) Log_Period'', ''Campaign_Name, CONVERT(VARCHAR, Log_Date, 103)'', ''' + @sSQlCondition + '''')
+    EXEC getAMSSummary 'Campaign_Name, CONVERT(VARCHAR, Log_Date, 103) Log_Period', 'Campaign_Name, CONVERT(VARCHAR, Log_Date, 103)', @sSQlCondition
 END
 GO
 -- The agent figures of AMS_Log (@sSQlCondition1) for the agents with calls in CDR (@sSQlCondition2).
 CREATE PROCEDURE getAMSAgentSummaryWithCDR @sSQlCondition1 NVARCHAR(MAX), @sSQlCondition2 NVARCHAR(MAX)
 AS
 BEGIN
-    EXEC('EXEC getAMSSummary ''Agent_Name'', ''Agent_Name'', ''' + @sSQlCondition1 + ' AND Agent_Name IN (SELECT Agent_Name FROM CDR WHERE 1 = 1 ' + @sSQlCondition2 + ')''')
+    EXEC('EXEC getAMSSummary ''Agent_Name'', ''Agent_Name'', ''' + REPLACE(@sSQlCondition1 + ' AND Agent_Name IN (SELECT Agent_Name FROM CDR WHERE 1 = 1 ' + @sSQlCondition2 + ')', '''', '''''') + '''')
 END
 GO

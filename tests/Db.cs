@@ -6,6 +6,7 @@ using System.Configuration;
 using System.Data;
 using System.Data.SqlClient;
 using System.IO;
+using System.Xml.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -65,6 +66,27 @@ namespace JalvoVia.Tests
             HashSet<string> before = new HashSet<string>(Directory.GetFiles(folder));
             action();
             return Directory.GetFiles(folder).Where(f => !before.Contains(f)).Select(f => MimeMessage.Load(f)).ToList();
+        }
+
+        // Runs action in a new application domain whose App.config lacks the appSettings key.
+        public static void RunWithoutSetting(string key, CrossAppDomainDelegate action)
+        {
+            string config = Path.GetTempFileName();
+            XDocument xml = XDocument.Load(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile);
+            xml.Descendants("add").Single(e => (string)e.Attribute("key") == key).Remove();
+            xml.Save(config);
+            AppDomainSetup setup = AppDomain.CurrentDomain.SetupInformation;
+            setup.ConfigurationFile = config;
+            AppDomain domain = AppDomain.CreateDomain("without " + key, null, setup);
+            try
+            {
+                domain.DoCallBack(action);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+                File.Delete(config);
+            }
         }
 
         public static void Clear(params string[] tables)

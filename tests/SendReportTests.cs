@@ -63,6 +63,29 @@ namespace JalvoVia.Tests
         }
 
         [Fact]
+        public void ParametersFilterEachReportAndNoReportShowsAnothersRows()
+        {
+            Reset();
+            DateTime today = DateTime.Today.AddHours(9);
+            Db.Query("INSERT INTO CDR(Call_Date,out_in,Queue_Name,Call_Status,Wait_Time,Duration) VALUES(@p0,'ACD','Sales','ANSWERED',10,60),(@p0,'ACD','Support','ANSWERED',20,120)", today);
+            Db.Query("INSERT INTO AMS_Log(Log_Date,Extention_No,Agent_Name,Campaign_Name,State,BREAK_NAME,Duration) VALUES(@p0,'201','Asha','Sales','TALK','',300),(@p0,'202','Ben','Sales','TALK','',200)", today);
+            int support = Schedule("Support calls", "Group Abandon", null, "");
+            int sales = Schedule("Sales calls", "Group Answered", null, "");
+            int asha = Schedule("Asha by day", "AgentDateWiseSummary", null, "");
+            Db.Query("UPDATE Scheduled_Report SET Report_Schedule_At = '00:01' WHERE Scheduled_Report_Id <> @p0", support);
+            Db.Query("INSERT INTO Scheduled_Report_Parameters(Scheduled_Report_Id,Parameter,Operator,Value) VALUES(@p0,'Queue_Name','=','Support'),(@p1,'Queue_Name','=','Sales'),(@p2,'Agent_Name','=','Asha')", support, sales, asha);
+
+            List<MimeMessage> mails = Send();
+
+            Assert.Equal(3, mails.Count);
+            string salesPdf = PdfText(mails.Single(m => m.Subject == "Sales calls")), ashaPdf = PdfText(mails.Single(m => m.Subject == "Asha by day"));
+            Assert.Contains("Sales | ", salesPdf);
+            Assert.DoesNotContain("Support | ", salesPdf);
+            Assert.Contains("Asha", ashaPdf);
+            Assert.DoesNotContain("Ben", ashaPdf);
+        }
+
+        [Fact]
         public void AFailedReportEndsErrorAndIsPickedAgain()
         {
             Reset();

@@ -21,13 +21,24 @@ namespace JalvoVia.Tests
         {
             Db.Clear("TMS_Conversation_Master");
             int first = AddSms("9876500001", "Ticket ##Ticket_Id## is open", 42, "NEW", 0);
-            int second = AddSms("9876500002", "Thank you", 7, "NEW", 0);
+            int second = AddSms("9876500002", "Thank you & see #5 at 50%", 7, "NEW", 0);
 
             string[] sent = Db.LinesAddedTo("sms.txt", () => Db.RunUntilClosed(() => new SendSMS()));
 
-            Assert.Equal(new[] { "9876500001\tTicket 42 is open", "9876500002\tThank you" }, sent);
+            Assert.Equal(new[] { "9876500001\tTicket 42 is open", "9876500002\tThank you & see #5 at 50%" }, sent);
             Assert.Equal("SEND/1", State(first));
             Assert.Equal("SEND/1", State(second));
+        }
+
+        [Fact]
+        public void WithNoResponseSettingTheGatewaysSentAnswerCounts()
+        {
+            Db.Clear("TMS_Conversation_Master");
+            int sms = AddSms("9876500005", "Hello", 6, "NEW", 0);
+
+            Db.RunWithoutSetting("SMSAPIResponse", () => Db.RunUntilClosed(() => new SendSMS()));
+
+            Assert.Equal("SEND/1", State(sms));
         }
 
         [Fact]

@@ -337,7 +337,7 @@ namespace JalvoVia
             try
             {
                 traceWithTime(paraMailBox.ClientName + " : Getting Email Unique Id for email no. :" + paraEmailNo);
-                paraMailBox.GetEmailUniqueId(1, out iEmailUniqueId);
+                paraMailBox.GetEmailUniqueId(paraEmailNo, out iEmailUniqueId);
                 if (String.IsNullOrEmpty(iEmailUniqueId)) iEmailUniqueId = "";
                 traceWithTime(paraMailBox.ClientName + " : Unique Id " + iEmailUniqueId + " for email no.  " + paraEmailNo + " found.");
             }
@@ -367,6 +367,8 @@ namespace JalvoVia
             }
             catch (Exception ex)
             {
+                // Taken as found, so that the email is not saved and given a ticket a second time
+                bResult = true;
                 traceWithTime("checking email Unique Id " + sEmailUniqueId + " Message Id :" + sEmailId + " error" + Environment.NewLine + "Error :" + ex.Message);
             }
             return (bResult);
@@ -470,17 +472,23 @@ namespace JalvoVia
         {
             int Length = 256;
             Byte[] buffer = new Byte[Length];
-            int bytesRead = readStream.Read(buffer, 0, Length);
-
-            while (bytesRead > 0)
+            try
             {
-                writeStream.Write(buffer, 0, bytesRead);
-                bytesRead = readStream.Read(buffer, 0, Length);
+                int bytesRead = readStream.Read(buffer, 0, Length);
+
+                while (bytesRead > 0)
+                {
+                    writeStream.Write(buffer, 0, bytesRead);
+                    bytesRead = readStream.Read(buffer, 0, Length);
+                }
             }
-            readStream.Close();
-            writeStream.Close();
-            readStream.Dispose();
-            writeStream.Dispose();
+            finally
+            {
+                readStream.Close();
+                writeStream.Close();
+                readStream.Dispose();
+                writeStream.Dispose();
+            }
         }
 
         public void saveEmailAttachements(String sAttachementSaveDir, Attachment paraEmailAttachement, int iSrNo)
@@ -511,7 +519,7 @@ namespace JalvoVia
             try
             {
                 traceWithTime(paraMailBox.ClientName + " : deleteing Email No. " + paraEmailNo);
-                paraMailBox.DeleteEmail(1);
+                paraMailBox.DeleteEmail(paraEmailNo);
                 traceWithTime(paraMailBox.ClientName + " : Email No. " + paraEmailNo + " deleted from Mail Box");
             }
             catch (Exception ex)
@@ -695,10 +703,11 @@ namespace JalvoVia
         {
             try
             {
-                traceMessageText = DateTime.Now.ToString("hh:mm:ss ") + message;
+                string traceMessageText = DateTime.Now.ToString("hh:mm:ss ") + message;
                 new_foo(traceMessageText);
                 if (enableTracingToFile)
-                    File.AppendAllText(sTracingFolder + "\\CRMClient" + DateTime.Now.ToString("ddMMyyyy") + ".txt", traceMessageText + Environment.NewLine);
+                    lock (FunctionClass.traceFileLock)
+                        File.AppendAllText(sTracingFolder + "\\CRMClient" + DateTime.Now.ToString("ddMMyyyy") + ".txt", traceMessageText + Environment.NewLine);
             }
             catch (Exception Err)
             {

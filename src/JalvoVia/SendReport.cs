@@ -30,6 +30,8 @@ namespace JalvoVia
         bool enableTracingToFile=true;
         bool StopOutGoing = true;
         int noOfMaxTry = 10;
+        bool isSending = false;
+        bool stopSending = false;
         decimal mainstepValue;
         decimal mainstepDifference;
         public SendReport()
@@ -91,6 +93,7 @@ namespace JalvoVia
                         if (Internet.CheckConnection.IsConnectedToInternet())
                         {
                             System.Threading.Thread thrd;                            
+                                isSending = true;
                                 thrd = new System.Threading.Thread(new System.Threading.ThreadStart(sendEmail));
                                 thrd.Start();
                            
@@ -159,6 +162,8 @@ namespace JalvoVia
                 
                 foreach (DataRow mailToSend in dtMailOutbox.Rows)
                 {
+                    if (stopSending) break;
+
                     string status = "ERROR";
                     string reportFileName = "";
                     try
@@ -179,6 +184,9 @@ namespace JalvoVia
                         }
 
                         traceWithTime("Generating report for " + mailToSend["Scheduled_Report_Name"].ToString());
+                        dsDateWise.Clear();
+                        dsCDRReport.Clear();
+                        dsAgentSummary.Clear();
                         if (reportType == "Group Abandon")
                         {
                             JalvoVia.Reports.GroupAbandonReport rpt = new JalvoVia.Reports.GroupAbandonReport();
@@ -213,7 +221,7 @@ namespace JalvoVia
                         if (reportType == "Group Answered")
                         {
                             JalvoVia.Reports.GroupAnsweredReport rpt = new JalvoVia.Reports.GroupAnsweredReport();
-                            dsCDRReport.CDR_Performance.Merge(FunctionClassObj.GetData("getACDReport @SqlCondition = '" + mailToSend["Report_SQL_Condition"].ToString() + "'")
+                            dsCDRReport.CDR_Performance.Merge(FunctionClassObj.GetData("getACDReport @SqlCondition = '" + Report_SQL_Condition + "'")
                                                       , true, MissingSchemaAction.Ignore);
                             rpt.SetDataSource(dsCDRReport);
                             CrystalReportViewer.ReportSource = rpt;
@@ -400,7 +408,7 @@ namespace JalvoVia
                         }
                         if (reportType == "Date Wise CDR")
                         {
-                            dsCDRReport.CDR.Merge(FunctionClassObj.GetData("getDateWiseCDR @sSQlCondition='" + mailToSend["Report_SQL_Condition"].ToString() + "'")
+                            dsCDRReport.CDR.Merge(FunctionClassObj.GetData("getDateWiseCDR @sSQlCondition='" + Report_SQL_Condition + "'")
                                                               , true, MissingSchemaAction.Ignore);
                             JalvoVia.Reports.DateWiseCDR rpt = new JalvoVia.Reports.DateWiseCDR();
                             rpt.SetDataSource(dsCDRReport);
@@ -716,7 +724,7 @@ namespace JalvoVia
                         else if (reportType == "AgentSummaryCDR")
                         {
 
-                            DataTable dtQueryResult = FunctionClassObj.GetData("getAMSAgentSummaryWithCDR @sSQlCondition1='" + Report_SQL_Condition.Replace("'", "''") + "',@sSQlCondition2='" + mailToSend["Report_SQL_Condition2"].ToString().Replace("'", "''") + "'");
+                            DataTable dtQueryResult = FunctionClassObj.GetData("getAMSAgentSummaryWithCDR @sSQlCondition1='" + Report_SQL_Condition + "',@sSQlCondition2='" + mailToSend["Report_SQL_Condition2"].ToString() + "'");
                             // Add Total Record Here
                             DataRow total = dtQueryResult.NewRow();
                             total["Agent_Name"] = "Total";
@@ -764,7 +772,7 @@ namespace JalvoVia
                         else if (reportType == "AgentDateWiseSummary")
                         {
                             JalvoVia.Reports.AgentDateWiseReport rpt = new JalvoVia.Reports.AgentDateWiseReport();
-                            dsAgentSummary.AMSReport.Merge(FunctionClassObj.GetData("getAMSAgentSummaryDateWise '" + Report_SQL_Condition.Replace("'", "''") + "'"), true, MissingSchemaAction.Ignore);
+                            dsAgentSummary.AMSReport.Merge(FunctionClassObj.GetData("getAMSAgentSummaryDateWise '" + Report_SQL_Condition + "'"), true, MissingSchemaAction.Ignore);
                             rpt.SetDataSource(dsAgentSummary);
                             CrystalReportViewer.ReportSource = rpt;
                             rpt.SetParameterValue("StartTime", "StartTime");
@@ -778,7 +786,7 @@ namespace JalvoVia
                         else if (reportType == "AgentTimeWiseSummary")
                         {
                             JalvoVia.Reports.AgentTimeWiseReport rpt = new JalvoVia.Reports.AgentTimeWiseReport();
-                            dsAgentSummary.AMSReport.Merge(FunctionClassObj.GetData("getAMSAgentSummaryTimeWise '" + Report_SQL_Condition.Replace("'", "''") + "'"), true, MissingSchemaAction.Ignore);
+                            dsAgentSummary.AMSReport.Merge(FunctionClassObj.GetData("getAMSAgentSummaryTimeWise '" + Report_SQL_Condition + "'"), true, MissingSchemaAction.Ignore);
                             rpt.SetDataSource(dsAgentSummary);
                             CrystalReportViewer.ReportSource = rpt;
                             rpt.SetParameterValue("StartTime", "StartTime");
@@ -792,7 +800,7 @@ namespace JalvoVia
                         else if (reportType == "CampaignSummary")
                         {
                             JalvoVia.Reports.CampaignWiseReport rpt = new JalvoVia.Reports.CampaignWiseReport();
-                            dsAgentSummary.AMSReport.Merge(FunctionClassObj.GetData("getAMSCampaignSummary '" + Report_SQL_Condition.Replace("'", "''") + "'"), true, MissingSchemaAction.Ignore);
+                            dsAgentSummary.AMSReport.Merge(FunctionClassObj.GetData("getAMSCampaignSummary '" + Report_SQL_Condition + "'"), true, MissingSchemaAction.Ignore);
                             rpt.SetDataSource(dsAgentSummary);
                             CrystalReportViewer.ReportSource = rpt;
                             rpt.SetParameterValue("StartTime", "StartTime");
@@ -806,7 +814,7 @@ namespace JalvoVia
                         else if (reportType == "CampaignDateWiseSummary")
                         {
                             JalvoVia.Reports.CampaignDateWiseReport rpt = new JalvoVia.Reports.CampaignDateWiseReport();
-                            dsAgentSummary.AMSReport.Merge(FunctionClassObj.GetData("getAMSCampaignSummaryDateWise '" + Report_SQL_Condition.Replace("'", "''") + "'"), true, MissingSchemaAction.Ignore);
+                            dsAgentSummary.AMSReport.Merge(FunctionClassObj.GetData("getAMSCampaignSummaryDateWise '" + Report_SQL_Condition + "'"), true, MissingSchemaAction.Ignore);
                             rpt.SetDataSource(dsAgentSummary);
                             CrystalReportViewer.ReportSource = rpt;
                             rpt.SetParameterValue("StartTime", "StartTime");
@@ -901,6 +909,7 @@ namespace JalvoVia
             }
             updateProgressBar((int)mainstepDifference);
             System.Threading.Thread.Sleep(1000);
+            isSending = false;
             closeThisForm();
         }
 
@@ -976,6 +985,14 @@ namespace JalvoVia
 
         private void ReceiveEmail_FormClosing(object sender, FormClosingEventArgs e)
         {
+            // While reports are being sent, sending stops after the current one and then closes this form.
+            if (isSending)
+            {
+                stopSending = true;
+                e.Cancel = true;
+                return;
+            }
+
             Program.isSendingReport = false;
             traceWithTime("Receiving Email Closed");
         }

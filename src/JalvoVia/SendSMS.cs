@@ -22,11 +22,13 @@ namespace JalvoVia
         /// </summary>
         bool StopOutGoing = true;
         int noOfMaxTry = 10;
+        bool isSending = false;
+        bool stopSending = false;
 
         string sAttachementFolder;
         string sTracingFolder;
         string sSMSAPI;
-        string sSMSAPIResponse;
+        string sSMSAPIResponse = "";
 
         decimal mainstepValue;
         decimal mainstepDifference;
@@ -99,6 +101,7 @@ namespace JalvoVia
                         {
                             // Sending runs off the UI thread. Every label, progress and close
                             // update goes through Invoke.
+                            isSending = true;
                             Thread t = new Thread(new ThreadStart(sendSMS));
                             t.Start();
                         }
@@ -132,6 +135,8 @@ namespace JalvoVia
                 //COL : Conversation_Id , Account_Id , Conversation , To
                 foreach (DataRow dr in dtSMSOutbox.Rows)
                 {
+                    if (stopSending) break;
+
                     // This stays ERROR if SendSMS throws before returning a status.
                     string Status = "ERROR";
                     try
@@ -156,7 +161,7 @@ namespace JalvoVia
                     catch(Exception ex)
                     {
                         Status = "ERROR";
-                        traceWithTime("Error sending sms to " + dr["To"].ToString() + ".Error : " + Status);
+                        traceWithTime("Error sending sms to " + dr["To"].ToString() + ".Error : " + ex.Message);
                     }
                     finally
                     {
@@ -180,6 +185,7 @@ namespace JalvoVia
             // end before closing.
             updateProgressBar((int)mainstepDifference);
             Thread.Sleep(1000);
+            isSending = false;
             closeThisForm();
         }
 
@@ -261,6 +267,14 @@ namespace JalvoVia
 
         private void ReceiveEmail_FormClosing(object sender, FormClosingEventArgs e)
         {
+            // While SMS are being sent, sending stops after the current one and then closes this form.
+            if (isSending)
+            {
+                stopSending = true;
+                e.Cancel = true;
+                return;
+            }
+
             Program.isSendingSMS = false;
             traceWithTime("Sending SMS Closed");
         }
