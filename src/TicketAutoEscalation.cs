@@ -79,7 +79,7 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
                 {
                     isTicketAutoEscalationRunning = true;
                     // Work runs off the UI thread so the form stays responsive. Tracing from that
-                    // thread goes through new_foo, which marshals the call back to the text box.
+                    // thread goes through appendTraceMessage, which marshals the call back to the text box.
                     System.Threading.Thread tickeAutoEscalationThread = new System.Threading.Thread(AutoEscalationTicket);
                     tickeAutoEscalationThread.Start();
                 }
@@ -657,7 +657,7 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
 		try
 		{
             string traceMessageText = DateTime.Now.ToString("hh:mm:ss ") + message;
-			new_foo(traceMessageText);
+			appendTraceMessage(traceMessageText);
             if (enableTracingToFile)
                 lock (FunctionClass.traceFileLock)
                     System.IO.File.AppendAllText((sTracingFolder) + @"\CRMClient" + DateTime.Now.ToString("ddMMyyyy") + ".txt", traceMessageText + System.Environment.NewLine);
@@ -674,7 +674,7 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
 		{
 			textBox1.AppendText(message + Environment.NewLine);
 			textBox1.SelectionStart = textBox1.Text.Length;
-			// Applies the same 5000/1000 trim as new_foo. This method must be called on the UI
+			// Applies the same 5000/1000 trim as appendTraceMessage. This method must be called on the UI
 			// thread because it does not marshal.
 			if (textBox1.Text.Length > 5000)
 				textBox1.Text = textBox1.Text.Substring(1000);
@@ -685,17 +685,17 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
 		}
 	}
 
-	public delegate void new_foo_delegate(string strMessage);
+	public delegate void appendTraceMessagedelegate(string strMessage);
 
-	private void new_foo(string strMessage)
+	private void appendTraceMessage(string strMessage)
 	{
 		try
 		{
 			//if this textbox was created on the same/main thread, just update it directly, 
-			//otherwise, invoke the new_foo_delegate delegation we created.
+			//otherwise, invoke the appendTraceMessagedelegate delegation we created.
 			if (textBox1.InvokeRequired)
 			{
-				textBox1.Invoke(new new_foo_delegate(new_foo), new object[] { strMessage });
+				textBox1.Invoke(new appendTraceMessagedelegate(appendTraceMessage), new object[] { strMessage });
 			}
 			else
 			{

@@ -704,7 +704,7 @@ namespace JalvoVia
             try
             {
                 string traceMessageText = DateTime.Now.ToString("hh:mm:ss ") + message;
-                new_foo(traceMessageText);
+                appendTraceMessage(traceMessageText);
                 if (enableTracingToFile)
                     lock (FunctionClass.traceFileLock)
                         File.AppendAllText(sTracingFolder + "\\CRMClient" + DateTime.Now.ToString("ddMMyyyy") + ".txt", traceMessageText + Environment.NewLine);
@@ -731,14 +731,14 @@ namespace JalvoVia
             }
         }
 
-        public delegate void new_foo_delegate(string strMessage);
-        void new_foo(string strMessage)
+        public delegate void appendTraceMessagedelegate(string strMessage);
+        void appendTraceMessage(string strMessage)
         {
             try
             {
                 if (textBox1.InvokeRequired)
                 {
-                    textBox1.Invoke(new new_foo_delegate(new_foo), strMessage);
+                    textBox1.Invoke(new appendTraceMessagedelegate(appendTraceMessage), strMessage);
                     return;
                 }
                 textBox1.AppendText(strMessage + Environment.NewLine);
