@@ -81,7 +81,7 @@ public class ReceiveEmail : Form
         base.Dispose(disposing);
     }
 
-    private void EmailClient_Load(object sender, EventArgs e)
+    private void ReceiveEmail_Load(object sender, EventArgs e)
     {
         JalvoVia.Program.isReceivingEmail = true;
 
@@ -1097,7 +1097,7 @@ public class ReceiveEmail : Form
         this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
         this.Text = " Receiving Email";
         this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.ReceiveEmail_FormClosing);
-        this.Load += new System.EventHandler(this.EmailClient_Load);
+        this.Load += new System.EventHandler(this.ReceiveEmail_Load);
         this.ResumeLayout(false);
         this.PerformLayout();
     }

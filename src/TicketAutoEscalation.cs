@@ -15,7 +15,7 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
 	string sTracingFolder;
 	private System.Data.DataTable dtQueue;
 	System.Windows.Forms.TextBox textBox1;
-	System.Windows.Forms.Timer timerIncomingEmailServer;
+	System.Windows.Forms.Timer timerAutoEscalation;
 	FunctionClass FunctionClassObj = new FunctionClass();
 	System.Data.DataTable dtMailbox = new System.Data.DataTable();
 	private int iTotalMailBox = 0;
@@ -63,7 +63,7 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
 		}
 	}
 
-	private void timerReadEmail_Tick(object sender, EventArgs e)
+	private void timerAutoEscalation_Tick(object sender, EventArgs e)
 	{
         try
         {
@@ -712,17 +712,17 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
 			MessageBox.Show(ec.Message);
 		}
 	}
-	private void EmailClient_MaximizedBoundsChanged(object sender, System.EventArgs e)
+	private void TicketAutoEscalation_MaximizedBoundsChanged(object sender, System.EventArgs e)
 	{
 		ControlSizeChange();
 	}
 
-	private void EmailClient_MaximumSizeChanged(object sender, System.EventArgs e)
+	private void TicketAutoEscalation_MaximumSizeChanged(object sender, System.EventArgs e)
 	{
 		ControlSizeChange();
 	}
 
-	private void EmailClient_LocationChanged(object sender, System.EventArgs e)
+	private void TicketAutoEscalation_LocationChanged(object sender, System.EventArgs e)
 	{
 		ControlSizeChange();
 	}
@@ -730,7 +730,7 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
 	public void ControlSizeChange()
 	{
 	}
-	private void EmailClient_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
+	private void TicketAutoEscalation_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
 	{
 
 	}
@@ -788,7 +788,7 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
 
 	#endregion
 
-	private void EmailClient_Load(object sender, System.EventArgs e)
+	private void TicketAutoEscalation_Load(object sender, System.EventArgs e)
 	{
 		traceWithTime("ELVARO Email Server Started");
 		// Loads active processes with POP3 settings configured; this table and its count are used
@@ -816,7 +816,7 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
 		this.components = new System.ComponentModel.Container();
 		System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(JalvoVia.EmailClient2));
 		this.textBox1 = new System.Windows.Forms.TextBox();
-		this.timerIncomingEmailServer = new System.Windows.Forms.Timer(this.components);
+		this.timerAutoEscalation = new System.Windows.Forms.Timer(this.components);
 		this.SuspendLayout();
 		// 
 		// textBox1
@@ -829,11 +829,11 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
 		this.textBox1.Size = new System.Drawing.Size(547, 134);
 		this.textBox1.TabIndex = 0;
 		// 
-		// timerIncomingEmailServer
+		// timerAutoEscalation
 		// 
-		this.timerIncomingEmailServer.Enabled = true;
-		this.timerIncomingEmailServer.Interval = 30000;
-		this.timerIncomingEmailServer.Tick += new System.EventHandler(this.timerReadEmail_Tick);
+		this.timerAutoEscalation.Enabled = true;
+		this.timerAutoEscalation.Interval = 30000;
+		this.timerAutoEscalation.Tick += new System.EventHandler(this.timerAutoEscalation_Tick);
 		// 
 		// TicketAutoEscalation
 		// 
@@ -847,11 +847,11 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
 		this.Name = "EmailClient2";
 		this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
 		this.Text = "Ticket Auto Escalation";
-		this.Load += new System.EventHandler(this.EmailClient_Load);
-		this.MaximizedBoundsChanged += new System.EventHandler(this.EmailClient_MaximizedBoundsChanged);
-		this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.EmailClient_FormClosing);
-		this.LocationChanged += new System.EventHandler(this.EmailClient_LocationChanged);
-		this.MaximumSizeChanged += new System.EventHandler(this.EmailClient_MaximumSizeChanged);
+		this.Load += new System.EventHandler(this.TicketAutoEscalation_Load);
+		this.MaximizedBoundsChanged += new System.EventHandler(this.TicketAutoEscalation_MaximizedBoundsChanged);
+		this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.TicketAutoEscalation_FormClosing);
+		this.LocationChanged += new System.EventHandler(this.TicketAutoEscalation_LocationChanged);
+		this.MaximumSizeChanged += new System.EventHandler(this.TicketAutoEscalation_MaximumSizeChanged);
 		this.ResumeLayout(false);
 		this.PerformLayout();
 

@@ -31,7 +31,7 @@ namespace JalvoVia
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(EmailClient2));
             this.textBox1 = new System.Windows.Forms.TextBox();
-            this.timerIncomingEmailServer = new System.Windows.Forms.Timer(this.components);
+            this.timerAutoAssignEmail = new System.Windows.Forms.Timer(this.components);
             this.SuspendLayout();
             // 
             // textBox1
@@ -44,11 +44,11 @@ namespace JalvoVia
             this.textBox1.Size = new System.Drawing.Size(547, 134);
             this.textBox1.TabIndex = 0;
             // 
-            // timerIncomingEmailServer
+            // timerAutoAssignEmail
             // 
-            this.timerIncomingEmailServer.Enabled = true;
-            this.timerIncomingEmailServer.Interval = 30000;
-            this.timerIncomingEmailServer.Tick += new System.EventHandler(this.timerReadEmail_Tick);
+            this.timerAutoAssignEmail.Enabled = true;
+            this.timerAutoAssignEmail.Interval = 30000;
+            this.timerAutoAssignEmail.Tick += new System.EventHandler(this.timerAutoAssignEmail_Tick);
             // 
             // EmailClient2
             // 
@@ -75,6 +75,6 @@ namespace JalvoVia
         #endregion
 
         private System.Windows.Forms.TextBox textBox1;
-        private System.Windows.Forms.Timer timerIncomingEmailServer;
+        private System.Windows.Forms.Timer timerAutoAssignEmail;
     }
 }

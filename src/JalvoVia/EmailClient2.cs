@@ -52,7 +52,7 @@ namespace JalvoVia
             }
         }
 
-        private void timerReadEmail_Tick(object sender, EventArgs e)
+        private void timerAutoAssignEmail_Tick(object sender, EventArgs e)
         {
             try
             {

@@ -68,8 +68,8 @@ namespace JalvoVia
             this.Name = "SendReport";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = " Sending Repor Email";
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.ReceiveEmail_FormClosing);
-            this.Load += new System.EventHandler(this.EmailClient_Load);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.SendReport_FormClosing);
+            this.Load += new System.EventHandler(this.SendReport_Load);
             this.ResumeLayout(false);
             this.PerformLayout();
         }

@@ -58,7 +58,7 @@ namespace JalvoVia
                 traceWithTime("Erorr Initialisation Sending Email Report : " + er.Message);
             }
         }
-        private void EmailClient_Load(object sender, EventArgs e)
+        private void SendReport_Load(object sender, EventArgs e)
         {
             Program.isSendingReport = true;
             traceWithTime("Start Sending Email");
@@ -983,7 +983,7 @@ namespace JalvoVia
                 this.Close();
         }
 
-        private void ReceiveEmail_FormClosing(object sender, FormClosingEventArgs e)
+        private void SendReport_FormClosing(object sender, FormClosingEventArgs e)
         {
             // While reports are being sent, sending stops after the current one and then closes this form.
             if (isSending)

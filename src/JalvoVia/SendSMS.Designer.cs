@@ -57,8 +57,8 @@ namespace JalvoVia
             this.Name = "SendEmail";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = " Sending Email";
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.ReceiveEmail_FormClosing);
-            this.Load += new System.EventHandler(this.EmailClient_Load);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.SendSMS_FormClosing);
+            this.Load += new System.EventHandler(this.SendSMS_Load);
             this.ResumeLayout(false);
             this.PerformLayout();
         }

@@ -63,7 +63,7 @@ namespace JalvoVia
             }
         }
 
-        private void EmailClient_Load(object sender, EventArgs e)
+        private void SendSMS_Load(object sender, EventArgs e)
         {
             // This flag is raised while the dialog is open and cleared in FormClosing, whichever
             // path closes the form.
@@ -265,7 +265,7 @@ namespace JalvoVia
         }
 
 
-        private void ReceiveEmail_FormClosing(object sender, FormClosingEventArgs e)
+        private void SendSMS_FormClosing(object sender, FormClosingEventArgs e)
         {
             // While SMS are being sent, sending stops after the current one and then closes this form.
             if (isSending)
