@@ -43,23 +43,21 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
             enableGenerateTicketId = Convert.ToBoolean(ConfigurationManager.AppSettings["enableGenerateTicketId"].ToString());
             noOfMaxTry = FunctionClassObj.StringToInt(ConfigurationManager.AppSettings["noOfMaxTry"].ToString());
 			// Falls back to the current directory set above when TracingFolder is absent or empty.
-			bool exist = string.IsNullOrEmpty(Convert.ToString(ConfigurationManager.AppSettings["TracingFolder"]));
-			if (!exist)
+			if (!string.IsNullOrEmpty(Convert.ToString(ConfigurationManager.AppSettings["TracingFolder"])))
 				sTracingFolder = ConfigurationManager.AppSettings["TracingFolder"].ToString();
 			
 			sAttachementFolder = ConfigurationManager.AppSettings["AttachementFolder"].ToString();
 			// Attachments are written under AttachementFolder plus "\attachement", so that
 			// subfolder is created up front.
-			exist = System.IO.Directory.Exists(sAttachementFolder + @"\attachement");
-			if (!exist)
+			if (!System.IO.Directory.Exists(sAttachementFolder + @"\attachement"))
 				System.IO.Directory.CreateDirectory(sAttachementFolder + @"\attachement");
 
 			traceWithTime("ELVARO Email Server");
 			dtQueue = new System.Data.DataTable();
 		}
-		catch (Exception x)
+		catch (Exception ex)
 		{
-			traceWithTime("Erorr Initialisation Server : " + x.Message);
+			traceWithTime("Erorr Initialisation Server : " + ex.Message);
 		}
 	}
 
@@ -69,8 +67,7 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
         {
             // Skips the run entirely when there is no connection, so no escalations are recorded
             // on that tick.
-            bool connected = CheckConnection.IsConnectedToInternet();
-            if (connected)
+            if (CheckConnection.IsConnectedToInternet())
             {
                 // This flag lets only one escalation thread be started per tick while a previous
                 // run is still in progress. It is set here on the UI thread and cleared by the
@@ -80,16 +77,16 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
                     isTicketAutoEscalationRunning = true;
                     // Work runs off the UI thread so the form stays responsive. Tracing from that
                     // thread goes through appendTraceMessage, which marshals the call back to the text box.
-                    System.Threading.Thread tickeAutoEscalationThread = new System.Threading.Thread(AutoEscalationTicket);
-                    tickeAutoEscalationThread.Start();
+                    System.Threading.Thread ticketAutoEscalationThread = new System.Threading.Thread(AutoEscalationTicket);
+                    ticketAutoEscalationThread.Start();
                 }
             }
             else
                 traceWithTime("No internet connection found!!");
         }
-		catch (Exception z)
+		catch (Exception ex)
 		{
-			traceWithTime("Error : " + z.Message);
+			traceWithTime("Error : " + ex.Message);
 		}
 	}
 	
@@ -119,10 +116,10 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
                         traceWithTime(dr["Account_Name"].ToString() + " : Email send successfully to " + dr["To"].ToString());
                     }
                 }
-                catch (Exception exe)
+                catch (Exception ex)
                 {
                     sStatus = "ERROR";
-                    traceWithTime(dr["Account_Name"].ToString() + " : Error sending email.Error : " + exe.Message);
+                    traceWithTime(dr["Account_Name"].ToString() + " : Error sending email.Error : " + ex.Message);
                 }
                 finally
                 {
@@ -147,12 +144,12 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
 	/// Always returns the client, even if Connect failed; only the trace shows the failure.
 	/// Auto-reconnect and a 60-second read timeout are set before connecting.
 	/// </summary>
-	public Pop3MimeClient connectToMailBox(int iMailBoxId, string sMailBoxName, string sIncomingMailServer, int iPortNo, bool bUseSsl, string sMailBoxUserName, string sMailBoxPasswod)
+	public Pop3MimeClient connectToMailBox(int iMailBoxId, string sMailBoxName, string sIncomingMailServer, int iPortNo, bool bUseSsl, string sMailBoxUserName, string sMailBoxPassword)
 	{
 		Pop3.Pop3MimeClient mailBox;
 		traceWithTime(sIncomingMailServer + " : Connecting to  MailBox(" + iMailBoxId + ") at : " + sIncomingMailServer);
-		mailBox = new Pop3.Pop3MimeClient(iMailBoxId, sMailBoxName, sIncomingMailServer, iPortNo, bUseSsl, sMailBoxUserName, sMailBoxPasswod);
-		mailBox.Trace += (EMailBox_Trace);
+		mailBox = new Pop3.Pop3MimeClient(iMailBoxId, sMailBoxName, sIncomingMailServer, iPortNo, bUseSsl, sMailBoxUserName, sMailBoxPassword);
+		mailBox.Trace += EMailBox_Trace;
 		mailBox.ReadTimeout = 60000;
 		mailBox.IsAutoReconnect = true;
 		try
@@ -160,9 +157,9 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
 			mailBox.Connect();
 			traceWithTime(sIncomingMailServer + " : Connected to Mail box(" + iMailBoxId + ") at : " + sIncomingMailServer);
 		}
-		catch (Exception con_e)
+		catch (Exception ex)
 		{
-			traceWithTime(sIncomingMailServer + " : Error connecting Mail box(" + iMailBoxId + ") at :" + sIncomingMailServer + Environment.NewLine + "Error :" + con_e.Message);
+			traceWithTime(sIncomingMailServer + " : Error connecting Mail box(" + iMailBoxId + ") at :" + sIncomingMailServer + Environment.NewLine + "Error :" + ex.Message);
 
 		}
 		return mailBox;
@@ -215,16 +212,15 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
 	public int getNoOfEmailsinMailBox(Pop3MimeClient paraMailBox)
 	{
 		int iPendingEmailCount = 0;
-		int iUnreadEmailCount = 0;
+		int iMailBoxSize = 0;
 
 		try
 		{
 
 			traceWithTime(paraMailBox.ClientName + " : Getting Total Emails and MailBox Size");
-			// The second value returned is used as the mailbox size in bytes, not as a count of
-			// unread mail. Returns 0 when the stats call throws.
-			paraMailBox.GetMailboxStats(out iPendingEmailCount, out iUnreadEmailCount);
-			traceWithTime(paraMailBox.ClientName + " : MailBox of Size " + iUnreadEmailCount + " Byte(s) with total " + iPendingEmailCount + " email(s) found(s).");
+			// Returns 0 when the stats call throws.
+			paraMailBox.GetMailboxStats(out iPendingEmailCount, out iMailBoxSize);
+			traceWithTime(paraMailBox.ClientName + " : MailBox of Size " + iMailBoxSize + " Byte(s) with total " + iPendingEmailCount + " email(s) found(s).");
 		}
 		catch (Exception e)
 		{
@@ -270,9 +266,9 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
 			else
 				traceWithTime("Email with Unique Id " + sEmailUniqueId + " and Message Id " + sEmailId + " not found in database");
 		}
-		catch (Exception dbEx)
+		catch (Exception ex)
 		{
-			traceWithTime("checking email Unique Id " + sEmailUniqueId + " Message Id :" + sEmailId + " error" + Environment.NewLine + "Error :" + dbEx.Message);
+			traceWithTime("checking email Unique Id " + sEmailUniqueId + " Message Id :" + sEmailId + " error" + Environment.NewLine + "Error :" + ex.Message);
 		}
 		return bExist;
 	}
@@ -322,15 +318,15 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
 	public string getEmailBody(Pop3.RxMailMessage mailMessage, string emailBody)
 	{
 
-		string sContentDsipostion = "null";
+		string sContentDisposition = "null";
 
 		//Start of Text body
 		if (mailMessage.Entities.Count == 0)
 		{
 			// The string "null" is used as a sentinel meaning no disposition or inline; any other
 			// disposition, such as attachment, is skipped.
-			sContentDsipostion = (mailMessage.ContentDisposition == null) ? "null" : (mailMessage.ContentDisposition.ToString() == "inline") ? "null" : mailMessage.ContentDisposition.ToString();
-			if (sContentDsipostion == "null" && mailMessage.MediaMainType != null && mailMessage.MediaSubType != null)
+			sContentDisposition = (mailMessage.ContentDisposition == null) ? "null" : (mailMessage.ContentDisposition.ToString() == "inline") ? "null" : mailMessage.ContentDisposition.ToString();
+			if (sContentDisposition == "null" && mailMessage.MediaMainType != null && mailMessage.MediaSubType != null)
 			{
 				string sTextBody = mailMessage.Body == null ? String.Empty : mailMessage.Body;
 				if (sTextBody != String.Empty)
@@ -498,9 +494,9 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
 			else
 				traceWithTime("No Ticket Id found in  \"" + sValue + "\" ");
 		}
-		catch (Exception Rtid_e)
+		catch (Exception ex)
 		{
-			traceWithTime("Error reterving Ticket Id in " + sValue + Environment.NewLine + "Error :" + Rtid_e.Message);
+			traceWithTime("Error reterving Ticket Id in " + sValue + Environment.NewLine + "Error :" + ex.Message);
 		}
 		return retTicketId;
 	}
@@ -510,8 +506,8 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
 		try
 		{
 			traceWithTime("Checking Ticket Id :- " + sTicketId + " in database.");
-			int RetTicketId = FunctionClassObj.ExecuteScalar("SELECT Count(Ticket_Id) FROM Ticket_Master WHERE Ticket_Id = " + FunctionClassObj.StringToInt(sTicketId));
-			if (RetTicketId > 0)
+			int iTotalRows = FunctionClassObj.ExecuteScalar("SELECT Count(Ticket_Id) FROM Ticket_Master WHERE Ticket_Id = " + FunctionClassObj.StringToInt(sTicketId));
+			if (iTotalRows > 0)
 			{
 				traceWithTime(sTicketId + " Ticket Id found in  database");
 				isTicketIdExists = true;
@@ -519,9 +515,9 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
 			else
 				traceWithTime("Ticket Id not found");
 		}
-		catch (Exception Rtid_e)
+		catch (Exception ex)
 		{
-			traceWithTime("Error checking Ticket Id " + Environment.NewLine + "Error :" + Rtid_e.Message);
+			traceWithTime("Error checking Ticket Id " + Environment.NewLine + "Error :" + ex.Message);
 		}
 		return isTicketIdExists;
 	}
@@ -533,8 +529,8 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
 			traceWithTime("Checking Ticket Id :- " + sTicketId + " in database.");
 			// The final status is matched with NOT LIKE, so wildcard characters in it widen the
 			// exclusion.
-			int RetTicketId = FunctionClassObj.ExecuteScalar("SELECT Count(Ticket_Id) FROM Ticket_Master WHERE Ticket_Id = " + FunctionClassObj.StringToInt(sTicketId) + " AND Status NOT LIKE '" + escapeSql(sFinalStatus) + "'");
-			if (RetTicketId > 0)
+			int iTotalRows = FunctionClassObj.ExecuteScalar("SELECT Count(Ticket_Id) FROM Ticket_Master WHERE Ticket_Id = " + FunctionClassObj.StringToInt(sTicketId) + " AND Status NOT LIKE '" + escapeSql(sFinalStatus) + "'");
+			if (iTotalRows > 0)
 			{
 				traceWithTime(sTicketId + " Ticket Id found in  database");
 				isTicketIdExists = true;
@@ -542,9 +538,9 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
 			else
 				traceWithTime("Ticket Id not found");
 		}
-		catch (Exception Rtid_e)
+		catch (Exception ex)
 		{
-			traceWithTime("Error checking Ticket Id " + Environment.NewLine + "Error :" + Rtid_e.Message);
+			traceWithTime("Error checking Ticket Id " + Environment.NewLine + "Error :" + ex.Message);
 		}
 		return isTicketIdExists;
 	}
@@ -562,9 +558,9 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
 			else
 				traceWithTime("Error generating Ticket Id");
 		}
-		catch (Exception Rtid_e)
+		catch (Exception ex)
 		{
-			traceWithTime("Error generating new Ticket Id " + Environment.NewLine + "Error :" + Rtid_e.Message);
+			traceWithTime("Error generating new Ticket Id " + Environment.NewLine + "Error :" + ex.Message);
 		}
 		return sNewTicketId;
 	}
@@ -593,9 +589,9 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
 			else
 				traceWithTime("Error updating Ticket Id");
 		}
-		catch (Exception Rtid_e)
+		catch (Exception ex)
 		{
-			traceWithTime("Error updating new Ticket Id " + Environment.NewLine + "Error :" + Rtid_e.Message);
+			traceWithTime("Error updating new Ticket Id " + Environment.NewLine + "Error :" + ex.Message);
 		}
 		return sTicketId;
 	}
@@ -610,9 +606,9 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
 			else
 				traceWithTime("Error updating Ticket Id");
 		}
-		catch (Exception Rtid_e)
+		catch (Exception ex)
 		{
-			traceWithTime("Error updating Ticket Id " + Environment.NewLine + "Error :" + Rtid_e.Message);
+			traceWithTime("Error updating Ticket Id " + Environment.NewLine + "Error :" + ex.Message);
 		}
 	}
 	public void generateTicketLogForAutoResponse(string sProcessId, string sProcessName, string sTicketId, string sEmailFrom, string sEmailTo, string sEmailCC, string sEmailBcc, string sEmailSubject, string sEmailContent, string sStatus, string sAgentName, string sEMailSentStatus)
@@ -660,11 +656,11 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
 			appendTraceMessage(traceMessageText);
             if (enableTracingToFile)
                 lock (FunctionClass.traceFileLock)
-                    System.IO.File.AppendAllText((sTracingFolder) + @"\CRMClient" + DateTime.Now.ToString("ddMMyyyy") + ".txt", traceMessageText + System.Environment.NewLine);
+                    System.IO.File.AppendAllText(sTracingFolder + @"\CRMClient" + DateTime.Now.ToString("ddMMyyyy") + ".txt", traceMessageText + System.Environment.NewLine);
 		}
-		catch (Exception tmex)
+		catch (Exception ex)
 		{
-			System.Windows.Forms.MessageBox.Show(tmex.Message);
+			System.Windows.Forms.MessageBox.Show(ex.Message);
 			System.Windows.Forms.Application.Exit();
 		}
 	}
@@ -707,9 +703,9 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
 					textBox1.Text = textBox1.Text.Substring(1000);
 			}
 		}
-		catch (Exception ec)
+		catch (Exception ex)
 		{
-			MessageBox.Show(ec.Message);
+			MessageBox.Show(ex.Message);
 		}
 	}
 	private void TicketAutoEscalation_MaximizedBoundsChanged(object sender, System.EventArgs e)
@@ -751,9 +747,9 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
 				}
 			}
 		}
-		catch (Exception up)
+		catch (Exception ex)
 		{
-			traceWithTime("Error generating Ticket Id : " + up.Message);
+			traceWithTime("Error generating Ticket Id : " + ex.Message);
 		}
 	}
 
@@ -765,23 +761,23 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
 	/// excludes the ticket from later escalation queries at that level. If the first insert throws, the second is
 	/// skipped and the ticket remains eligible.
 	/// </summary>
-	public bool saveEscalationEmail(string iTicketId, string iEscalation_Matrix_Id, string iMailBoxId, string sEmailFrom, string sEmailTo, string sSubject, string sConversation, string sStatus, string sStatus_Id, string sPriority_Id, string sQueue_Id, string sLogin_Id)
+	public bool saveEscalationEmail(string sTicketId, string sEscalation_Matrix_Id, string sMailBoxId, string sEmailFrom, string sEmailTo, string sSubject, string sConversation, string sStatus, string sStatus_Id, string sPriority_Id, string sQueue_Id, string sLogin_Id)
 	{
 		bool bSave = false;
         int iSrNo = 0;
 		try
 		{
-			traceWithTime("saving escalation email with ticket id : " + iTicketId);
+			traceWithTime("saving escalation email with ticket id : " + sTicketId);
             // Records one send attempt (No_Of_Try = 1) as an 'Auto Escalation Email' conversation.
             // sStatus is the SEND/ERROR outcome stored in Email_Status.
-            iSrNo = FunctionClassObj.ExecuteScalar("INSERT INTO TMS_Conversation_Master(Conversation_Date,Conversation_Type,Ticket_Id,Account_Id,Email_UId,Email_Message_Id,[From],[To],Bcc,Cc,Subject,Conversation,Email_RawContent,Status_Id,Priority_Id,Queue_Id,Login_Id,Email_Status,No_Of_Try)Values(GETDATE(),'Auto Escalation Email'," + FunctionClassObj.StringToInt(iTicketId) + ",'" + escapeSql(iMailBoxId) + "',NULL,NULL,'" + escapeSql(sEmailFrom) + "','" + escapeSql(sEmailTo) + "',NULL,NULL,'" + escapeSql(sSubject) + "','" + escapeSql(sConversation) + "',NULL,'" + escapeSql(sStatus_Id) + "','" + escapeSql(sPriority_Id) + "','" + escapeSql(sQueue_Id) + "','" + escapeSql(sLogin_Id) + "','" + escapeSql(sStatus) + "',1);SELECT SCOPE_IDENTITY()");
-			FunctionClassObj.ExecuteCommand("INSERT INTO TMS_Ticket_Escalation_Matrix(Ticket_Id,Escalation_Matrix_Id,Escalation_Date) Values(" + FunctionClassObj.StringToInt(iTicketId) + "," + FunctionClassObj.StringToInt(iEscalation_Matrix_Id) + ",GETDATE())");
-			traceWithTime("Sscalation email with ticket id : " + iTicketId + " saved successfully.");
+            iSrNo = FunctionClassObj.ExecuteScalar("INSERT INTO TMS_Conversation_Master(Conversation_Date,Conversation_Type,Ticket_Id,Account_Id,Email_UId,Email_Message_Id,[From],[To],Bcc,Cc,Subject,Conversation,Email_RawContent,Status_Id,Priority_Id,Queue_Id,Login_Id,Email_Status,No_Of_Try)Values(GETDATE(),'Auto Escalation Email'," + FunctionClassObj.StringToInt(sTicketId) + ",'" + escapeSql(sMailBoxId) + "',NULL,NULL,'" + escapeSql(sEmailFrom) + "','" + escapeSql(sEmailTo) + "',NULL,NULL,'" + escapeSql(sSubject) + "','" + escapeSql(sConversation) + "',NULL,'" + escapeSql(sStatus_Id) + "','" + escapeSql(sPriority_Id) + "','" + escapeSql(sQueue_Id) + "','" + escapeSql(sLogin_Id) + "','" + escapeSql(sStatus) + "',1);SELECT SCOPE_IDENTITY()");
+			FunctionClassObj.ExecuteCommand("INSERT INTO TMS_Ticket_Escalation_Matrix(Ticket_Id,Escalation_Matrix_Id,Escalation_Date) Values(" + FunctionClassObj.StringToInt(sTicketId) + "," + FunctionClassObj.StringToInt(sEscalation_Matrix_Id) + ",GETDATE())");
+			traceWithTime("Sscalation email with ticket id : " + sTicketId + " saved successfully.");
 			bSave = true;
 		}
 		catch (Exception e)
 		{
-			traceWithTime("Error escalation email with ticket id : " + iTicketId + Environment.NewLine + "Error :" + e.Message);
+			traceWithTime("Error escalation email with ticket id : " + sTicketId + Environment.NewLine + "Error :" + e.Message);
 		}
         return bSave;
 	}
