@@ -303,11 +303,11 @@ public class ReceiveEmail : Form
 
     public delegate void updateProgressBardelegate(int value);
 
-    public Pop3.Pop3MimeClient connectToMailBox(int iMailBoxId, string sMailBoxName, string sIncomingMailServer, int iPortNo, Boolean bUseSsl, string sMailBoxUserName, string sMailBoxPasswod)
+    public Pop3.Pop3MimeClient connectToMailBox(int iMailBoxId, string sMailBoxName, string sIncomingMailServer, int iPortNo, Boolean bUseSsl, string sMailBoxUserName, string sMailBoxPassword)
     {
         traceWithTime(sIncomingMailServer + " : Connecting to  MailBox(" + iMailBoxId + ") at : " + sIncomingMailServer);
 
-        Pop3.Pop3MimeClient EMailBox = new Pop3.Pop3MimeClient(iMailBoxId, sMailBoxName, sIncomingMailServer, iPortNo, bUseSsl, sMailBoxUserName, sMailBoxPasswod);
+        Pop3.Pop3MimeClient EMailBox = new Pop3.Pop3MimeClient(iMailBoxId, sMailBoxName, sIncomingMailServer, iPortNo, bUseSsl, sMailBoxUserName, sMailBoxPassword);
         EMailBox.Trace += new TraceHandler(EMailBox_Trace);
         EMailBox.ReadTimeout = 60000;
         EMailBox.IsAutoReconnect = true;
@@ -510,8 +510,8 @@ public class ReceiveEmail : Form
     /// Save email body and content in table
     /// </summary>
     /// <param name="sEmailUniqueId"></param>
-    /// <param name="mailMailMessage"></param>
-    public bool saveEmail(int iMailBoxId, string sMailBoxName, string sEmailUniqueId, RxMailMessage mailMailMessage, string sRawEmailContent,string sStatus, string sQueue, out int SrNo)
+    /// <param name="mailMessage"></param>
+    public bool saveEmail(int iMailBoxId, string sMailBoxName, string sEmailUniqueId, RxMailMessage mailMessage, string sRawEmailContent,string sStatus, string sQueue, out int SrNo)
     {
         bool bReturnVal = false;
 
@@ -523,9 +523,9 @@ public class ReceiveEmail : Form
 
             SrNo = FunctionClassObj.ExecuteScalar("INSERT INTO TMS_Conversation_Master(Conversation_Date,Account_Id,Email_UId,Email_Message_Id,[From],[To],Bcc,Cc,Subject,Conversation,Email_RawContent,Status_Id,Queue_Id,Priority_Id,Login_Id,Conversation_Type,Email_Status,No_Of_Try)" +
             "Values(GETDATE(),'" + iMailBoxId + "','" + sEmailUniqueId.Replace("'", "''")
-                + "','" + (mailMailMessage.MessageId == null ? "" : Convert.ToString(mailMailMessage.MessageId).Replace("'", "''")) + "','" + mailMailMessage.From.ToString().Replace("'", "''")
-                + "','" + mailMailMessage.To.ToString().Replace("'", "''") + "','" + mailMailMessage.Bcc.ToString().Replace("'", "''") + "','" + mailMailMessage.CC.ToString().Replace("'", "''")
-                + "','" + mailMailMessage.Subject.ToString().Replace("'", "''") + "','" + getEmailBody(mailMailMessage, string.Empty).Replace("'", "''") + "','" + sRawEmailContent.Replace("'", "''") + "'," + FunctionClassObj.StringToInt(sStatus) + "," + FunctionClassObj.StringToInt(sQueue)
+                + "','" + (mailMessage.MessageId == null ? "" : Convert.ToString(mailMessage.MessageId).Replace("'", "''")) + "','" + mailMessage.From.ToString().Replace("'", "''")
+                + "','" + mailMessage.To.ToString().Replace("'", "''") + "','" + mailMessage.Bcc.ToString().Replace("'", "''") + "','" + mailMessage.CC.ToString().Replace("'", "''")
+                + "','" + mailMessage.Subject.ToString().Replace("'", "''") + "','" + getEmailBody(mailMessage, string.Empty).Replace("'", "''") + "','" + sRawEmailContent.Replace("'", "''") + "'," + FunctionClassObj.StringToInt(sStatus) + "," + FunctionClassObj.StringToInt(sQueue)
               + ",0,0,'Incoming Email','None',0);SELECT SCOPE_IDENTITY()");
 
             traceWithTime("email with unique id : " + sEmailUniqueId + " saved successfully");

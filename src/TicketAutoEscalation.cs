@@ -347,14 +347,14 @@ public class TicketAutoEscalation : System.Windows.Forms.Form
 	/// Inserts with SCOPE_IDENTITY and returns the new Message_Id through SrNo. SrNo stays 0 on
 	/// failure.
 	/// </summary>
-	public bool saveEmail(int iMailBoxId, string sMailBoxName, string sEmailUniqueId, Pop3.RxMailMessage mailMailMessage, string sRawEmailContent, string sStatus, out int SrNo)
+	public bool saveEmail(int iMailBoxId, string sMailBoxName, string sEmailUniqueId, Pop3.RxMailMessage mailMessage, string sRawEmailContent, string sStatus, out int SrNo)
 	{
 		bool bSaveEmail = false;
 		SrNo = 0;
 		try
 		{
 			traceWithTime("saving email with unique id : " + sEmailUniqueId);
-			SrNo = FunctionClassObj.ExecuteScalar("INSERT INTO Message_Master(Message_Date,Account_Id,Account_Name,Email_UId,Email_Message_Id,[From],[To],Bcc,Cc,Subject,Content,RawContent,Status,Priority,Department,Agent_Name,Type,Email_Status,No_Of_Try)Values(GETDATE(),'" + iMailBoxId + "','" + sMailBoxName.Replace("'", "''") + "','" + sEmailUniqueId.Replace("'", "''") + "','" + Convert.ToString(mailMailMessage.MessageId).Replace("'", "''") + "','" + mailMailMessage.From.ToString().Replace("'", "''") + "','" + mailMailMessage.To.ToString().Replace("'", "''") + "','" + mailMailMessage.Bcc.ToString().Replace("'", "''") + "','" + mailMailMessage.CC.ToString().Replace("'", "''") + "','" + mailMailMessage.Subject.ToString().Replace("'", "''") + "','" + getEmailBody(mailMailMessage, string.Empty).Replace("'", "''") + "','" + sRawEmailContent.Replace("'", "''") + "','" + escapeSql(sStatus) + "','None','None',NULL,'Incoming Email','None',0);SELECT SCOPE_IDENTITY()");
+			SrNo = FunctionClassObj.ExecuteScalar("INSERT INTO Message_Master(Message_Date,Account_Id,Account_Name,Email_UId,Email_Message_Id,[From],[To],Bcc,Cc,Subject,Content,RawContent,Status,Priority,Department,Agent_Name,Type,Email_Status,No_Of_Try)Values(GETDATE(),'" + iMailBoxId + "','" + sMailBoxName.Replace("'", "''") + "','" + sEmailUniqueId.Replace("'", "''") + "','" + Convert.ToString(mailMessage.MessageId).Replace("'", "''") + "','" + mailMessage.From.ToString().Replace("'", "''") + "','" + mailMessage.To.ToString().Replace("'", "''") + "','" + mailMessage.Bcc.ToString().Replace("'", "''") + "','" + mailMessage.CC.ToString().Replace("'", "''") + "','" + mailMessage.Subject.ToString().Replace("'", "''") + "','" + getEmailBody(mailMessage, string.Empty).Replace("'", "''") + "','" + sRawEmailContent.Replace("'", "''") + "','" + escapeSql(sStatus) + "','None','None',NULL,'Incoming Email','None',0);SELECT SCOPE_IDENTITY()");
 			traceWithTime("email with unique id : " + sEmailUniqueId + " saved successfully");
 			bSaveEmail = true;
 		}

@@ -56,21 +56,18 @@ namespace JalvoVia
         {
             try
             {
-
+                if (Internet.CheckConnection.IsConnectedToInternet())
                 {
-                    if (Internet.CheckConnection.IsConnectedToInternet())
+                    if (!isAssigningEmailRunning)
                     {
-                        if (!isAssigningEmailRunning)
-                        {
-                            isAssigningEmailRunning = true;
-                            Thread t;
-                            t = new Thread(AutoAssignEmail);
-                            t.Start();
-                        }
+                        isAssigningEmailRunning = true;
+                        Thread t;
+                        t = new Thread(AutoAssignEmail);
+                        t.Start();
                     }
-                    else
-                        traceWithTime("No internet connection found!!");
                 }
+                else
+                    traceWithTime("No internet connection found!!");
             }
             catch (Exception ex)
             {
@@ -83,13 +80,11 @@ namespace JalvoVia
         public void readEmail()
         {
             Pop3MimeClient[] MailBoxArray = new Pop3MimeClient[dtMailbox.Rows.Count];
-            int iMsgCount, Result, TotalEmailAttachements;
-            string iEmailUniqueId, Messageid;
+            int iMsgCount, iMsgLeft, TotalEmailAttachements;
+            string sEmailUniqueId, Messageid;
             string sTicketId = "";
-            string sReplySubject = "";
-            string sTicketCheckValue = "";
             string sAgentName = "";
-            RxMailMessage c;
+            RxMailMessage mailMessage;
             System.Net.Mail.AttachmentCollection Attachments;
 
             for (int i = 0; i < iTotalMailBox; i++)
@@ -100,47 +95,47 @@ namespace JalvoVia
                     reConnectToMailBox(ref MailBoxArray[i]);
                 if (MailBoxArray[i].Pop3ConnectionState == Pop3ConnectionStateEnum.Connected)
                 {
-                    iMsgCount = Result = getNoOfEmailsinMailBox(MailBoxArray[i]); ;
-                    while (Result > 0)
+                    iMsgCount = iMsgLeft = getNoOfEmailsinMailBox(MailBoxArray[i]);
+                    while (iMsgLeft > 0)
                     {
-                        iEmailUniqueId = getEmailUniqueId(MailBoxArray[i], (iMsgCount - Result + 1));
-                        c = readEmail(MailBoxArray[i], (iMsgCount - Result + 1));
-                        if (c != null)
+                        sEmailUniqueId = getEmailUniqueId(MailBoxArray[i], (iMsgCount - iMsgLeft + 1));
+                        mailMessage = readEmail(MailBoxArray[i], (iMsgCount - iMsgLeft + 1));
+                        if (mailMessage != null)
                         {
-                            Messageid = c.MessageId == null ? "" : c.MessageId;
-                            string rawEmailContent = getRawEmail(MailBoxArray[i], (iMsgCount - Result + 1));
-                            if (!isEmailExist(iEmailUniqueId, Messageid))
+                            Messageid = mailMessage.MessageId == null ? "" : mailMessage.MessageId;
+                            string rawEmailContent = getRawEmail(MailBoxArray[i], (iMsgCount - iMsgLeft + 1));
+                            if (!isEmailExist(sEmailUniqueId, Messageid))
                             {
-                                int pid;
-                                saveEmail(MailBoxArray[i].ClientId, MailBoxArray[i].ClientName, iEmailUniqueId, c, rawEmailContent, "", out pid);
+                                int iSrNo;
+                                saveEmail(MailBoxArray[i].ClientId, MailBoxArray[i].ClientName, sEmailUniqueId, mailMessage, rawEmailContent, "", out iSrNo);
                                 //Handling Attachements
-                                if (pid > 0)
+                                if (iSrNo > 0)
                                 {
                                     #region [Handling Attachements]
 
-                                    Attachments = getEmailAttachements(MailBoxArray[i], c, (iMsgCount - Result + 1), out TotalEmailAttachements);
+                                    Attachments = getEmailAttachements(MailBoxArray[i], mailMessage, (iMsgCount - iMsgLeft + 1), out TotalEmailAttachements);
 
                                     if (TotalEmailAttachements > 0)
                                     {
-                                        string sAttachementFolder_Temp = "\\attachement\\" + iEmailUniqueId;
+                                        string sAttachementFolder_Temp = "\\attachement\\" + sEmailUniqueId;
                                         if (!Directory.Exists(sAttachementFolder + sAttachementFolder_Temp)) Directory.CreateDirectory(sAttachementFolder + sAttachementFolder_Temp);
                                         for (int j = 0; j < TotalEmailAttachements; j++)
                                         {
                                             if (!Directory.Exists(sAttachementFolder + sAttachementFolder_Temp + "\\" + j)) Directory.CreateDirectory(sAttachementFolder + sAttachementFolder_Temp + "\\" + j);
-                                            saveEmailAttachements((sAttachementFolder_Temp + "\\" + j), Attachments[j], pid);
+                                            saveEmailAttachements((sAttachementFolder_Temp + "\\" + j), Attachments[j], iSrNo);
                                         }
                                     }
                                     sTicketId = generateNewTicketId(dtMailbox.Rows[i]["Pid"].ToString(),
-                                        c.Subject,
-                                        getEmailBody(c, String.Empty),
-                                        c.From.ToString(),
+                                        mailMessage.Subject,
+                                        getEmailBody(mailMessage, String.Empty),
+                                        mailMessage.From.ToString(),
                                         sAgentName);
-                                    updateMessageMaster(pid, sTicketId, "New", "None");
+                                    updateMessageMaster(iSrNo, sTicketId, "New", "None");
                                     #endregion
                                 }
                             }
                         }
-                        Result--;
+                        iMsgLeft--;
                     }
                 }
                 if (MailBoxArray[i] != null) disconnectMailBox(ref MailBoxArray[i]);
@@ -199,7 +194,6 @@ namespace JalvoVia
             {
 
 
-                int j = 0;
                 DataTable dtEmails;
                 DataTable dtAgents;
                 string sSqlString;
@@ -235,7 +229,6 @@ namespace JalvoVia
                         {
                             if (enableAgentTransferTracing)
                                 traceWithTime("Mailbox : " + dtMailbox.Rows[i]["Process_Name"].ToString() + " Auto Assigned disabled.");
-                            j++;
                         }
                     }
                 }
@@ -251,11 +244,11 @@ namespace JalvoVia
             }
         }
 
-        public Pop3MimeClient connectToMailBox(int iMailBoxId, String sMailBoxName, String sIncomingMailServer, int iPortNo, bool bUseSsl, String sMailBoxUserName, String sMailBoxPasswod)
+        public Pop3MimeClient connectToMailBox(int iMailBoxId, String sMailBoxName, String sIncomingMailServer, int iPortNo, bool bUseSsl, String sMailBoxUserName, String sMailBoxPassword)
         {
             Pop3MimeClient EMailBox = null;
             traceWithTime(sIncomingMailServer + " : Connecting to  MailBox(" + iMailBoxId + ") at : " + sIncomingMailServer);
-            EMailBox = new Pop3MimeClient(iMailBoxId, sMailBoxName, sIncomingMailServer, iPortNo, bUseSsl, sMailBoxUserName, sMailBoxPasswod);
+            EMailBox = new Pop3MimeClient(iMailBoxId, sMailBoxName, sIncomingMailServer, iPortNo, bUseSsl, sMailBoxUserName, sMailBoxPassword);
             EMailBox.Trace += new TraceHandler(EMailBox_Trace);
             EMailBox.ReadTimeout = 60000;//As there may be very large emails we wait up to 60 seconds
             EMailBox.IsAutoReconnect = true;
@@ -333,19 +326,19 @@ namespace JalvoVia
 
         public string getEmailUniqueId(Pop3MimeClient paraMailBox, int paraEmailNo)
         {
-            String iEmailUniqueId = "";
+            String sEmailUniqueId = "";
             try
             {
                 traceWithTime(paraMailBox.ClientName + " : Getting Email Unique Id for email no. :" + paraEmailNo);
-                paraMailBox.GetEmailUniqueId(paraEmailNo, out iEmailUniqueId);
-                if (String.IsNullOrEmpty(iEmailUniqueId)) iEmailUniqueId = "";
-                traceWithTime(paraMailBox.ClientName + " : Unique Id " + iEmailUniqueId + " for email no.  " + paraEmailNo + " found.");
+                paraMailBox.GetEmailUniqueId(paraEmailNo, out sEmailUniqueId);
+                if (String.IsNullOrEmpty(sEmailUniqueId)) sEmailUniqueId = "";
+                traceWithTime(paraMailBox.ClientName + " : Unique Id " + sEmailUniqueId + " for email no.  " + paraEmailNo + " found.");
             }
             catch (Exception ex)
             {
                 traceWithTime(paraMailBox.ClientName + " : Error getting Unique Id for email no. " + paraEmailNo + Environment.NewLine + "Error : " + ex.Message);
             }
-            return (iEmailUniqueId);
+            return (sEmailUniqueId);
         }
 
         public bool isEmailExist(String sEmailUniqueId, string sEmailId)
@@ -427,7 +420,7 @@ namespace JalvoVia
             return emailBody;
         }
 
-        public bool saveEmail(int iMailBoxId, string sMailBoxName, string sEmailUniqueId, RxMailMessage mailMailMessage, String sRawEmailContent, string sStatus, out int SrNo)
+        public bool saveEmail(int iMailBoxId, string sMailBoxName, string sEmailUniqueId, RxMailMessage mailMessage, String sRawEmailContent, string sStatus, out int SrNo)
         {
             bool bResult = false;
 
@@ -436,9 +429,9 @@ namespace JalvoVia
             {
                 traceWithTime("saving email with unique id : " + sEmailUniqueId);
                 SrNo = FunctionClassObj.ExecuteScalar("INSERT INTO Message_Master(Message_Date,Account_Id,Account_Name,Email_UId,Email_Message_Id,[From],[To],Bcc,Cc,Subject,Content,RawContent,Status,Priority,Department,Agent_Name,Type,Email_Status,No_Of_Try)" +
-                                                      "Values(GETDATE(),'" + iMailBoxId + "','" + sMailBoxName.Replace("'", "''") + "','" + sEmailUniqueId.Replace("'", "''") + "','" + Convert.ToString(mailMailMessage.MessageId).Replace("'", "''") + "','" + (mailMailMessage.From.ToString()).Replace("'", "''") + "','" +
-                                                      (mailMailMessage.To.ToString()).Replace("'", "''") + "','" + (mailMailMessage.Bcc.ToString()).Replace("'", "''") + "','" + (mailMailMessage.CC.ToString()).Replace("'", "''") + "','" +
-                                                      ((mailMailMessage.Subject).ToString()).Replace("'", "''") + "','" + getEmailBody(mailMailMessage, String.Empty).Replace("'", "''") + "','" + sRawEmailContent.Replace("'", "''") + "','" + sStatus + "','None','None',NULL,'Incoming Email','None',0);SELECT SCOPE_IDENTITY()");
+                                                      "Values(GETDATE(),'" + iMailBoxId + "','" + sMailBoxName.Replace("'", "''") + "','" + sEmailUniqueId.Replace("'", "''") + "','" + Convert.ToString(mailMessage.MessageId).Replace("'", "''") + "','" + mailMessage.From.ToString().Replace("'", "''") + "','" +
+                                                      mailMessage.To.ToString().Replace("'", "''") + "','" + mailMessage.Bcc.ToString().Replace("'", "''") + "','" + mailMessage.CC.ToString().Replace("'", "''") + "','" +
+                                                      mailMessage.Subject.Replace("'", "''") + "','" + getEmailBody(mailMessage, String.Empty).Replace("'", "''") + "','" + sRawEmailContent.Replace("'", "''") + "','" + sStatus + "','None','None',NULL,'Incoming Email','None',0);SELECT SCOPE_IDENTITY()");
                 traceWithTime("email with unique id : " + sEmailUniqueId + " saved successfully");
                 bResult = true;
             }
