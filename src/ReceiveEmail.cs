@@ -146,7 +146,7 @@ public class ReceiveEmail : Form
         int iSrNo;
 
         sInitialStatus = FunctionClassObj.ExecuteScalarString("SELECT Status_Id FROM TMS_Status_Master WHERE Status_Type = 'Initial Status' AND isActive = 1 ORDER BY Order_No");
-        string sInitialStatusNAme = FunctionClassObj.ExecuteScalarString("SELECT Status_Name FROM TMS_Status_Master WHERE Status_Type = 'Initial Status' AND isActive = 1 ORDER BY Order_No");
+        string sInitialStatusName = FunctionClassObj.ExecuteScalarString("SELECT Status_Name FROM TMS_Status_Master WHERE Status_Type = 'Initial Status' AND isActive = 1 ORDER BY Order_No");
 
         sFinalStatus = FunctionClassObj.ExecuteScalarString("SELECT Status_Id FROM TMS_Status_Master WHERE Status_Type = 'Final Status' AND isActive = 1 ORDER BY Order_No DESC");
 
@@ -168,8 +168,8 @@ public class ReceiveEmail : Form
 
                 if (iNoOfEmails > 0)
                 {
-                    newstepValue = Math.Floor(mainstepValue / (decimal)iNoOfEmails);
-                    leftstepValue = (mainstepValue - (newstepValue * (decimal)iNoOfEmails));
+                    newstepValue = Math.Floor(mainstepValue / iNoOfEmails);
+                    leftstepValue = (mainstepValue - (newstepValue * iNoOfEmails));
                 }
                 else
                 {
@@ -210,16 +210,16 @@ public class ReceiveEmail : Form
 
                                 if (iTotalEmailAttachements > 0)
                                 {
-                                    string strDiverPath = "\\attachement\\" + emailunique;
+                                    string strAttachementPath = "\\attachement\\" + emailunique;
 
-                                    if (!Directory.Exists(sAttachementFolder + strDiverPath))
-                                        Directory.CreateDirectory(sAttachementFolder + strDiverPath);
+                                    if (!Directory.Exists(sAttachementFolder + strAttachementPath))
+                                        Directory.CreateDirectory(sAttachementFolder + strAttachementPath);
 
                                     for (int iAtt = 0; iAtt < iTotalEmailAttachements; iAtt++)
                                     {
-                                        if (!Directory.Exists(sAttachementFolder + strDiverPath + "\\" + iAtt))
-                                            Directory.CreateDirectory(sAttachementFolder + strDiverPath + "\\" + iAtt);
-                                        saveEmailAttachements(strDiverPath + "\\" + iAtt, emailAttachements[iAtt], iSrNo);
+                                        if (!Directory.Exists(sAttachementFolder + strAttachementPath + "\\" + iAtt))
+                                            Directory.CreateDirectory(sAttachementFolder + strAttachementPath + "\\" + iAtt);
+                                        saveEmailAttachements(strAttachementPath + "\\" + iAtt, emailAttachements[iAtt], iSrNo);
                                     }
                                 }
                                 
@@ -249,7 +249,7 @@ public class ReceiveEmail : Form
                                     //send a auto reply
                                     if (enableAutoReply && FunctionClassObj.StringToInt(dtMailbox.Rows[x]["Auto_Reply_Email"].ToString()) > 0)
                                     {
-                                        saveReplyEmail(sTicketId, "Auto Reply Email", dtMailbox.Rows[x]["Default_Account_Id"].ToString(), dtMailbox.Rows[x]["Email_Id"].ToString(), email.From.ToString().Replace("'", "''"), dtMailbox.Rows[x]["Email_Subject"].ToString().Replace("'", "''").Replace("##Ticket_Id##", sTicketId).Replace("##Email_Subject##", email.Subject.ToString().Replace("'","''")).Replace("##Ticket_Status##", sInitialStatusNAme.Replace("'", "''")), WebUtility.HtmlDecode(dtMailbox.Rows[x]["Template_Body"].ToString()).Replace("'", "''").Replace("##Ticket_Id##", sTicketId).Replace("##Ticket_Status##", sInitialStatusNAme.Replace("'", "''")).Replace("##Email_Subject##", email.Subject.ToString().Replace("'", "''")).Replace("##Email_Message##", getEmailBody(email, string.Empty).Replace("'", "''")), "NEW", sInitialStatus, "0", sQueue_Id, "0");
+                                        saveReplyEmail(sTicketId, "Auto Reply Email", dtMailbox.Rows[x]["Default_Account_Id"].ToString(), dtMailbox.Rows[x]["Email_Id"].ToString(), email.From.ToString().Replace("'", "''"), dtMailbox.Rows[x]["Email_Subject"].ToString().Replace("'", "''").Replace("##Ticket_Id##", sTicketId).Replace("##Email_Subject##", email.Subject.Replace("'","''")).Replace("##Ticket_Status##", sInitialStatusName.Replace("'", "''")), WebUtility.HtmlDecode(dtMailbox.Rows[x]["Template_Body"].ToString()).Replace("'", "''").Replace("##Ticket_Id##", sTicketId).Replace("##Ticket_Status##", sInitialStatusName.Replace("'", "''")).Replace("##Email_Subject##", email.Subject.Replace("'", "''")).Replace("##Email_Message##", getEmailBody(email, string.Empty).Replace("'", "''")), "NEW", sInitialStatus, "0", sQueue_Id, "0");
                                      
                                         // Entry into Log Table 
                                         FunctionClassObj.TicketActionLog(FunctionClassObj.StringToInt(sTicketId), 0, "Auto Reply", "Auto email send for new ticket with ticket id to email sender.");
@@ -525,7 +525,7 @@ public class ReceiveEmail : Form
             "Values(GETDATE(),'" + iMailBoxId + "','" + sEmailUniqueId.Replace("'", "''")
                 + "','" + (mailMessage.MessageId == null ? "" : Convert.ToString(mailMessage.MessageId).Replace("'", "''")) + "','" + mailMessage.From.ToString().Replace("'", "''")
                 + "','" + mailMessage.To.ToString().Replace("'", "''") + "','" + mailMessage.Bcc.ToString().Replace("'", "''") + "','" + mailMessage.CC.ToString().Replace("'", "''")
-                + "','" + mailMessage.Subject.ToString().Replace("'", "''") + "','" + getEmailBody(mailMessage, string.Empty).Replace("'", "''") + "','" + sRawEmailContent.Replace("'", "''") + "'," + FunctionClassObj.StringToInt(sStatus) + "," + FunctionClassObj.StringToInt(sQueue)
+                + "','" + mailMessage.Subject.Replace("'", "''") + "','" + getEmailBody(mailMessage, string.Empty).Replace("'", "''") + "','" + sRawEmailContent.Replace("'", "''") + "'," + FunctionClassObj.StringToInt(sStatus) + "," + FunctionClassObj.StringToInt(sQueue)
               + ",0,0,'Incoming Email','None',0);SELECT SCOPE_IDENTITY()");
 
             traceWithTime("email with unique id : " + sEmailUniqueId + " saved successfully");
@@ -791,13 +791,13 @@ public class ReceiveEmail : Form
     /// </summary>
     /// <param name="sTicketId"></param>
     /// <returns></returns>
-    public string updateTicketId(string sTicketId, int sConversationId)
+    public string updateTicketId(string sTicketId, int iConversationId)
     {
         try
         {
             traceWithTime("Updating Ticket Id ");
 
-            int iNo = FunctionClassObj.ExecuteCommand("UPDATE TMS_Conversation_Master SET Ticket_Id = TMS_Ticket_Master.Ticket_Id,Status_Id = TMS_Ticket_Master.Status_Id,Priority_Id = TMS_Ticket_Master.Priority_Id,Queue_Id = TMS_Ticket_Master.Queue_Id,Login_Id = TMS_Ticket_Master.Login_Id FROM TMS_Ticket_Master WHERE TMS_Ticket_Master.Ticket_Id = " + sTicketId + " AND Conversation_Id = " + sConversationId + "");
+            int iNo = FunctionClassObj.ExecuteCommand("UPDATE TMS_Conversation_Master SET Ticket_Id = TMS_Ticket_Master.Ticket_Id,Status_Id = TMS_Ticket_Master.Status_Id,Priority_Id = TMS_Ticket_Master.Priority_Id,Queue_Id = TMS_Ticket_Master.Queue_Id,Login_Id = TMS_Ticket_Master.Login_Id FROM TMS_Ticket_Master WHERE TMS_Ticket_Master.Ticket_Id = " + sTicketId + " AND Conversation_Id = " + iConversationId + "");
 
             if (iNo > 0)
                 traceWithTime("Ticket Id " + sTicketId + " updated successfully.");
@@ -943,27 +943,27 @@ public class ReceiveEmail : Form
     /// <summary>
     /// save auto email
     /// </summary>
-    public bool saveReplyEmail(string iTicketId, string sEmailType, string iMailBoxId, string sEmailFrom, string sEmailTo, string sSubject, string sConversation, string sStatus, string sStatus_Id, string sPriority_Id, string sQueue_Id, string sLogin_Id)
+    public bool saveReplyEmail(string sTicketId, string sEmailType, string sMailBoxId, string sEmailFrom, string sEmailTo, string sSubject, string sConversation, string sStatus, string sStatus_Id, string sPriority_Id, string sQueue_Id, string sLogin_Id)
     {
         bool bReturnVal = false;
 
         try
         {
-            traceWithTime("saving " + sEmailType + " for ticket id : " + iTicketId);
+            traceWithTime("saving " + sEmailType + " for ticket id : " + sTicketId);
 
             FunctionClassObj.ExecuteCommand("INSERT INTO TMS_Conversation_Master(Conversation_Date,Conversation_Type,Ticket_Id,Account_Id,Email_UId,Email_Message_Id,[From],[To],Bcc,Cc,Subject,Conversation,Email_RawContent,Status_Id,Priority_Id,Queue_Id,Login_Id,Email_Status,No_Of_Try)" +
-                "Values(GETDATE(),'" + sEmailType + "'," + iTicketId + ",'" + iMailBoxId + "',NULL,NULL,'"
+                "Values(GETDATE(),'" + sEmailType + "'," + sTicketId + ",'" + sMailBoxId + "',NULL,NULL,'"
                     + sEmailFrom + "','" + sEmailTo + "',NULL,NULL,'" + sSubject + "','" + sConversation + "',NULL,'" + sStatus_Id
                     + "','" + sPriority_Id + "','" + sQueue_Id
                   + "','" + sLogin_Id + "','" + sStatus + "',0);");
 
-            traceWithTime(sEmailType + " for ticket id : " + iTicketId + " saved successfully.");
+            traceWithTime(sEmailType + " for ticket id : " + sTicketId + " saved successfully.");
 
             bReturnVal = true;
         }
         catch (Exception ex)
         {
-            traceWithTime("Error saving " + sEmailType + " for ticket id : " + iTicketId + Environment.NewLine + "Error :" + ex.Message);
+            traceWithTime("Error saving " + sEmailType + " for ticket id : " + sTicketId + Environment.NewLine + "Error :" + ex.Message);
         }
 
         return bReturnVal;
