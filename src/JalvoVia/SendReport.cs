@@ -23,7 +23,7 @@ namespace JalvoVia
         FileReports dsFileReports = new FileReports();
         FunctionClass FunctionClassObj = new FunctionClass();
         DataTable dtMailOutbox = new DataTable();
-        int iTotalMailBox = 0;
+        int iTotalReports = 0;
         string traceMessageText = null;
         string sAttachementFolder;
         string sTracingFolder; 
@@ -75,19 +75,19 @@ namespace JalvoVia
                                                             "AND ((CONVERT(int,LEFT(Report_Schedule_At,2)) * 60) + CONVERT(int,RIGHT(Report_Schedule_At,2))) <= (CONVERT(int,Datepart(hh,GETDATE())) * 60) + CONVERT(int,Datepart(MI,GETDATE())) "+
                                                             "ORDER BY ((CONVERT(int,LEFT(Report_Schedule_At,2)) * 60) + CONVERT(int,RIGHT(Report_Schedule_At,2)))");
 
-            iTotalMailBox = dtMailOutbox.Rows.Count;
+            iTotalReports = dtMailOutbox.Rows.Count;
 
 
-            traceWithTime("Total : " + iTotalMailBox + " Report(s) found for emailing.");
+            traceWithTime("Total : " + iTotalReports + " Report(s) found for emailing.");
            
 
             System.Threading.Thread.Sleep(5000);
             if (!StopOutGoing)
             {
-                if (iTotalMailBox > 0)
+                if (iTotalReports > 0)
                 {
-                    mainstepValue = Math.Floor(100 / Convert.ToDecimal(iTotalMailBox));
-                    mainstepDifference = 100 - (mainstepValue * iTotalMailBox);
+                    mainstepValue = Math.Floor(100 / Convert.ToDecimal(iTotalReports));
+                    mainstepDifference = 100 - (mainstepValue * iTotalReports);
                     try
                     {                       
                         if (Internet.CheckConnection.IsConnectedToInternet())
@@ -879,7 +879,7 @@ namespace JalvoVia
                     }
                     finally
                     {
-                        string sSQLSQLStr = "  if (SELECT Scheduled_Report_Id FROM Scheduled_Report_Email_Status WHERE Scheduled_Report_Id = " + mailToSend["Scheduled_Report_Id"].ToString() +
+                        string sSQLStr = "  if (SELECT Scheduled_Report_Id FROM Scheduled_Report_Email_Status WHERE Scheduled_Report_Id = " + mailToSend["Scheduled_Report_Id"].ToString() +
                                        " AND CONVERT(Date,Scheduled_Report_Email_Status.Email_Time) = CONVERT(Date,GETDATE())) > 0 " +
                                        "       UPDATE Scheduled_Report_Email_Status SET Email_Time = GETDATE(),Email_Status = '" + status + "' "+
                                        "WHERE CONVERT(Date,Scheduled_Report_Email_Status.Email_Time) = CONVERT(Date,GETDATE()) AND Scheduled_Report_Id = " + 
@@ -888,7 +888,7 @@ namespace JalvoVia
                                        "       INSERT INTO Scheduled_Report_Email_Status(Scheduled_Report_Id,Email_Time,Email_Status) " +
                                        "VALUES(" + mailToSend["Scheduled_Report_Id"].ToString() +",GETDATE(),'" + status + "') ";
                     
-                            FunctionClassObj.ExecuteCommand(sSQLSQLStr);
+                            FunctionClassObj.ExecuteCommand(sSQLStr);
 
                             FunctionClassObj.ExecuteCommand("UPDATE Scheduled_Report SET Last_Email_Time = GETDATE() WHERE Scheduled_Report_Id = " + mailToSend["Scheduled_Report_Id"].ToString());
                     }
@@ -954,7 +954,7 @@ namespace JalvoVia
                 this.lblStatus.Invoke(del, new object[] { strMessage });
             }
             else
-                this.lblStatus.Text = ("" + strMessage + "");
+                this.lblStatus.Text = strMessage;
         }
         #endregion
 
