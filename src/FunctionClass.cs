@@ -168,7 +168,7 @@ public class FunctionClass
             {
                 OpenConnection();
                 command = new SqlCommand(sqlString, con);
-                result = Convert.ToInt32(command.ExecuteNonQuery());
+                result = command.ExecuteNonQuery();
                 flag = true;
             }
             catch (SqlException e)
@@ -575,9 +575,9 @@ public class FunctionClass
     public Color HexToColor(string hexString)
     {
         Color resultColor;
-        int r = (int)0;
-        int g = (int)0;
-        int b = (int)0;
+        int r = 0;
+        int g = 0;
+        int b = 0;
         // Only a string that begins with # and has 6 hex digits is converted
         if (hexString.StartsWith("#") && (hexString.Length == 7))
         {
@@ -599,7 +599,7 @@ public class FunctionClass
     }
     #endregion
 
-    #region "Function Roleplayed"
+    #region "DataTable Handler"
 
     public string CharSlNo(int value, int length)
     {
@@ -1239,8 +1239,8 @@ public class FunctionClass
 
                 System.Net.HttpWebRequest httpWebRequest = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(uri);
 
-                System.Net.HttpWebResponse httpWebResopnse = (System.Net.HttpWebResponse)httpWebRequest.GetResponse();
-                streamReader = new StreamReader(httpWebResopnse.GetResponseStream());
+                System.Net.HttpWebResponse httpWebResponse = (System.Net.HttpWebResponse)httpWebRequest.GetResponse();
+                streamReader = new StreamReader(httpWebResponse.GetResponseStream());
 
                 result = streamReader.ReadToEnd();
 
@@ -1358,7 +1358,7 @@ public class FunctionClass
         PhoneNo = EscapeSql(PhoneNo);
         string masterTable = QuoteIdentifier("Process_" + ProcessId + "_Master");
         strsql = "SELECT Master_Id FROM " + masterTable + " WHERE Phone_No ='" + PhoneNo +"'";
-        result = Convert.ToString(ExecuteScalarString(strsql));
+        result = ExecuteScalarString(strsql);
         if (StringToInt(result) == 0)
         {
             phoneDt = GetData("SELECT Field_Name FROM Process_Master WHERE Pid = '" + EscapeSql(ProcessId) + "' AND Field_Type = 'Phone No'");
@@ -1370,7 +1370,7 @@ public class FunctionClass
                 PhoneNo + "' " + Condition + " )>0)     SELECT TOP 1 Master_Id FROM " + masterTable + " WHERE Phone_No = '" +
                 PhoneNo + "' " + Condition + " else      begin         INSERT INTO " + masterTable + "(Phone_No,SAN_InsertDate,SAN_FileName) VALUES('" + PhoneNo +
                 "',GETDATE(),'Incoming Call')         SELECT SCOPE_IDENTITY()\t     end    ";
-            result = Convert.ToString(ExecuteScalarString(strsql));
+            result = ExecuteScalarString(strsql);
         }
        
         return result;
