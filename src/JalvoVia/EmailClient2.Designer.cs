@@ -62,11 +62,11 @@ namespace JalvoVia
             this.Name = "EmailClient2";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Agent Auto Email";
-            this.Load += new System.EventHandler(this.EmailClient_Load);
-            this.MaximizedBoundsChanged += new System.EventHandler(this.EmailClient_MaximizedBoundsChanged);
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.EmailClient_FormClosing);
-            this.LocationChanged += new System.EventHandler(this.EmailClient_LocationChanged);
-            this.MaximumSizeChanged += new System.EventHandler(this.EmailClient_MaximumSizeChanged);
+            this.Load += new System.EventHandler(this.EmailClient2_Load);
+            this.MaximizedBoundsChanged += new System.EventHandler(this.EmailClient2_MaximizedBoundsChanged);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.EmailClient2_FormClosing);
+            this.LocationChanged += new System.EventHandler(this.EmailClient2_LocationChanged);
+            this.MaximumSizeChanged += new System.EventHandler(this.EmailClient2_MaximumSizeChanged);
             this.ResumeLayout(false);
             this.PerformLayout();
 

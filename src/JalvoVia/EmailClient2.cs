@@ -745,17 +745,17 @@ namespace JalvoVia
             }
         }
 
-        private void EmailClient_MaximizedBoundsChanged(object sender, EventArgs e)
+        private void EmailClient2_MaximizedBoundsChanged(object sender, EventArgs e)
         {
             ControlSizeChange();
         }
 
-        private void EmailClient_MaximumSizeChanged(object sender, EventArgs e)
+        private void EmailClient2_MaximumSizeChanged(object sender, EventArgs e)
         {
             ControlSizeChange();
         }
 
-        private void EmailClient_LocationChanged(object sender, EventArgs e)
+        private void EmailClient2_LocationChanged(object sender, EventArgs e)
         {
             ControlSizeChange();
         }
@@ -764,7 +764,7 @@ namespace JalvoVia
         {
         }
 
-        private void EmailClient_FormClosing(object sender, FormClosingEventArgs e)
+        private void EmailClient2_FormClosing(object sender, FormClosingEventArgs e)
         {
         }
 
@@ -788,7 +788,7 @@ namespace JalvoVia
             }
         }
 
-        private void EmailClient_Load(object sender, EventArgs e)
+        private void EmailClient2_Load(object sender, EventArgs e)
         {
 
             traceWithTime("Ticket Email Server Started");
