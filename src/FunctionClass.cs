@@ -1188,7 +1188,8 @@ public class FunctionClass
 
                 if (smtpPort.Trim() == "") client.Port = 587;
 
-                using (msg)
+                // Disposing the attachments, not only the message, releases the attached files under Mono too
+                using (msg.Attachments)
                     client.Send(msg);
             }
             else
